@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class CanvasFinder : MonoBehaviour {
+    void Awake() {
+        GetComponent<Canvas>().worldCamera = Camera.main;
+    }
+}

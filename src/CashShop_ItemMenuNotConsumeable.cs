@@ -1,0 +1,6 @@
+public class CashShop_ItemMenuNotConsumeable : CashShop_ItemMenu {
+
+    private void Awake() {
+
+    }
+}

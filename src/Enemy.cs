@@ -17,7 +17,7 @@ public class Enemy : MonoBehaviour
 
     [System.NonSerialized]
     public bool IsDamageable = true;
-    [System.NonSerialized]
+    [HideInInspector]
     public int EnemyIndex = -1;
     [System.NonSerialized]
     public float SplashRatio = 1;

@@ -49,6 +49,13 @@ public class MenuManager : MonoBehaviour {
     //For disabling navigation through buttons while a transition is not completed
     public bool AllowNavigation;
 
+    //Indexes of the custom dialog boxes that are opened by name
+    public static class DialogID
+    {
+        public const int UIShipDesc = 3;
+        public const int UIShipSelector = 4;
+    }
+
     void Start(){
         foreach (MenuLayer i in Layers)
         {

@@ -127,6 +127,16 @@ public class MissionPreview : MonoBehaviour
         ShipSprite.sprite = currentShip.GetShipSprite(); ;
         ShipName.text = currentShip.ShopName;
         ShipLevel.text = string.Format("LV.{0}", currentShip.CurrentLevel);
+        ShowSelectedPU(DevastationInfo, DataManager.instance.GetSelectedPowerUp(0));
+        ShowSelectedPU(RestorationInfo, DataManager.instance.GetSelectedPowerUp(1));
+    }
+
+    private void ShowSelectedPU(SelectedPUInfo info, ItemData[] selected)
+    {
+        info.FirstIcon.sprite = selected[0].Icon;
+        info.FirstLabel.text = selected[0].ShopName;
+        info.SecondIcon.sprite = selected[1].Icon;
+        info.SecondLabel.text = selected[1].ShopName;
     }
 
     private void ShowShipDescDialog(ItemUpgradeableData ship)

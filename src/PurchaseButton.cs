@@ -30,7 +30,7 @@ public class PurchaseButton : Button
                 transform.Find("Timer").GetComponent<Image>().fillAmount = CurrentPressedTime / HoldTime;
                 if (CurrentPressedTime >= HoldTime)
                 {
-                    if (PreviewInstance.Type == ContentType.Ship)
+                    if (PreviewInstance.Type == ContentType.Ships)
                     {
                         DataManager.instance.ActiveSaveData.UpgradeShip(PreviewInstance.Name);
                         // The cost is read after UpgradeShip, at the CurrentLevel DataManager then

@@ -104,10 +104,11 @@ public class SaveData {
 			SavedChapters [chapter].SavedMissions.Add(new SavedChapter.SavedMission ());
 		}
 
-		// Mission index 9 opens a survival stage instead of a new chapter.
+		// Mission index 9 opens the chapter's survival stage and the next chapter.
 		if (mission == 9) {	//is this the last mission
 			SavedSurvivalData.Add (new SurvivalStats ());	
-		} else if(chapter+1 < DataManager.instance.ChapterList.Length){	//not last chapter
+		}
+		if(mission == 9 && chapter+1 < DataManager.instance.ChapterList.Length){	//not last chapter
 			SavedChapter thisChapter = new SavedChapter ();
 			thisChapter.SavedMissions.Add (new SavedChapter.SavedMission());
 

@@ -17,6 +17,14 @@ public class ScreenFader : MonoBehaviour
     /// Describe behavior of the fade in given channel
     /// </summary>
     private IEnumerator[] Routines; 
+
+    /// <summary>
+    /// Named channels
+    /// </summary>
+    public static class Direction
+    {
+        public const int SingleFade = 2;
+    }
     
     #region Instance
     private static ScreenFader _instance;

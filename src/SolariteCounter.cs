@@ -22,6 +22,7 @@ public class SolariteCounter : MonoBehaviour
     {
         if(UIMoreButton)
         {
+            UIMoreButton.onClick.AddListener(ChangeToStoreTab);
         }
     }
 

@@ -23,6 +23,8 @@ public class SurvivalSelector : MonoBehaviour
     void Start()
     {
         CreateListBoxes();
+        ChangeDevastationButton.onClick.AddListener(() => { ShowPUSelector(0); });
+        ChangeRestorationButton.onClick.AddListener(() => { ShowPUSelector(1); });
     }
     #endregion
 

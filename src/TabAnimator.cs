@@ -4,7 +4,7 @@ using DG.Tweening;
 
 public enum ContentType
 {
-	Ship,
+	Ships,
 	Weapon,
 	Devastation,
 	Restoration
@@ -44,7 +44,7 @@ public class TabAnimator : MonoBehaviour {
 			break;
 		// Ship tab flags any cheapest upgrade found, unlike the affordability checks of the other
 		// tabs.
-		case ContentType.Ship:
+		case ContentType.Ships:
 			{
 				if (DataManager.instance.GetCheapestShipUpgradeData () != null) {
 					hasUpgradeReady = true;

@@ -3,10 +3,10 @@ using System.Collections;
 using UnityEngine.SceneManagement;
 
 
-public class SceneManager : MonoBehaviour
+public class GameManager : MonoBehaviour
 {
     //static instance of the Scene Manager component
-    private static SceneManager _instance;
+    private static GameManager _instance;
     public bool IsNotInGame = true;
     /// <summary>
     /// -2 means no chapter is loaded; it is the menu state that GoToMenu checks.
@@ -17,18 +17,24 @@ public class SceneManager : MonoBehaviour
     public PlayerShip Player;
     public Crosshair Crosshair;
     public SplashScreen SplashComp;
+    //Solarites given for each rewarded video
+    public int FreeSolariteValue = 50;
+
+    //Screen size before any scaling
+    private int nativeWidth;
+    private int nativeHeight;
 
     #region Instance
     /// <summary>
     /// Lazy singleton: the first access searches the scene for the component.
     /// </summary>
-    public static SceneManager instance
+    public static GameManager instance
     {
         get
         {
             if (_instance == null)
             {
-                _instance = FindObjectOfType<SceneManager>();
+                _instance = FindObjectOfType<GameManager>();
             }
             return _instance;
         }
@@ -39,6 +45,8 @@ public class SceneManager : MonoBehaviour
     {
         //Make sure that Scene Manager stays between scenes 
         DontDestroyOnLoad(gameObject);
+        nativeWidth = Screen.width;
+        nativeHeight = Screen.height;
         //Initialize starting screen
         StartCoroutine(AppStartingSequence());
     }
@@ -129,6 +137,16 @@ public class SceneManager : MonoBehaviour
 
         LoadingScreen loadingManager = FindObjectOfType<LoadingScreen>();
         StartCoroutine(loadingManager.StartLoading(sceneName, false));
+    }
+
+    /// <summary>
+    /// Scales the screen resolution by the dropdown index: 0 is full size, 1 is 0.75 and 2 is half.
+    /// </summary>
+    public void ScaleScreen(int index)
+    {
+        float scale = (index == 0) ? 1f : (index == 1) ? 0.75f : 0.5f;
+        DataManager.instance.ActiveSettings.ScreenScale = scale;
+        Screen.SetResolution(Mathf.RoundToInt(nativeWidth * scale), Mathf.RoundToInt(nativeHeight * scale), true);
     }
 
     public void GoToMenu(string layerName, string sublayerName, bool useLoading = false)

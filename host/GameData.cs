@@ -31,6 +31,19 @@ public static class GameData
             Item("Regenerate", "REGENERATE", "Restores the hull over time."),
             Item("Lifesteal", "LIFESTEAL", "Hits on enemies restore the hull.", 1500, "Regenerate"),
         };
+        // The prefabs each item spawns (a weapon, a devastation or restoration power-up).
+        foreach (ItemData item in data.WeaponsList)
+        {
+            item.GameObject = Weapons.Get(item.ItemName);
+        }
+        foreach (ItemData item in data.DevastationsList)
+        {
+            item.GameObject = PowerUps.Get(item.ItemName);
+        }
+        foreach (ItemData item in data.RestorationsList)
+        {
+            item.GameObject = PowerUps.Get(item.ItemName);
+        }
         data.ChapterList = CreateChapters();
         data.SurvivalStageList = new[]
         {

@@ -1,11 +1,19 @@
-// Registers every scene the scripts load, by name, and the Resources prefabs.
+// Registers every scene the scripts load, by name, and the prefabs (Resources and the ones scenes and data hold).
 using UnityEngine;
 
 public static class Scenes
 {
     public static void Register()
     {
-        Ships.Register();
+        // Prefabs first: the start scene's DataManager holds item prefabs, the levels pool the rest.
+        using (Engine.Prefabs())
+        {
+            Ships.Register();
+            Weapons.Register();
+            Enemies.Register();
+            PowerUps.Register();
+            LevelScene.RegisterPrefabs();
+        }
         Engine.RegisterScene(Host.FirstScene, StartScene.Create);
         Engine.RegisterScene("mainmenu", MainMenuScene.Build);
         Engine.RegisterScene("loadingscreen", LoadingScene.Create);
@@ -15,24 +23,10 @@ public static class Scenes
             for (int m = 0; m < chapters[c].Missions.Length; m++)
             {
                 int chapter = c, mission = m;
-                Engine.RegisterScene(string.Format("level_{0}_{1}", c + 1, m + 1), () => Level(chapter, mission));
+                Engine.RegisterScene(string.Format("level_{0}_{1}", c + 1, m + 1), () => LevelScene.Campaign(chapter, mission));
             }
             int stage = c;
-            Engine.RegisterScene(string.Format("levelSurvival_{0}", c + 1), () => Survival(stage));
+            Engine.RegisterScene(string.Format("levelSurvival_{0}", c + 1), () => LevelScene.Survival(stage));
         }
-    }
-
-    /// <summary>
-    /// Placeholder: the level issue builds the campaign levels.
-    /// </summary>
-    private static void Level(int chapter, int mission)
-    {
-    }
-
-    /// <summary>
-    /// Placeholder: the level issue builds the survival stages.
-    /// </summary>
-    private static void Survival(int stage)
-    {
     }
 }

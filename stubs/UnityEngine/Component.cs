@@ -13,6 +13,7 @@ namespace UnityEngine
         internal bool awoken;
         internal bool started;
         internal bool live;
+        internal int livePass; // the Tick pass during which it last became live
         internal bool deferred;
         internal bool destroying;
 

@@ -160,13 +160,17 @@ namespace UnityEngine
             Compact();
         }
 
+        private static int tickPass;
+
         // Calls the message on every live component that has it; Start comes first for a component not started
         // (LateUpdate skips those: they get Start and Update next frame).
         private static void Tick(string message, bool startFirst)
         {
+            tickPass++;
             foreach (Component c in ticking.ToArray())
             {
-                if (!c.live || FindMessage(c.GetType(), message, 0) == null)
+                // One that became live during this pass waits for the next one, as in Unity.
+                if (!c.live || c.livePass == tickPass || FindMessage(c.GetType(), message, 0) == null)
                 {
                     continue;
                 }
@@ -248,6 +252,7 @@ namespace UnityEngine
                 return;
             }
             c.live = live;
+            c.livePass = tickPass;
             Send(c, live ? "OnEnable" : "OnDisable");
         }
 

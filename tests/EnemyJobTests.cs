@@ -2,30 +2,20 @@
 // what they rest on: splash fall-off, the chain attack, the restorations and the devastations.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-public class EnemyJobTests : IDisposable
+public class EnemyJobTests : EngineTest
 {
-    private readonly List<Exception> errors = new List<Exception>();
-
-    public void Dispose()
-    {
-        Engine.OnException -= errors.Add;
-        Assert.Empty(errors);
-    }
-
     /// <summary>
     /// Opens a campaign mission from the menu's GameManager. A quiet level has its wave manager (waves and
     /// caches) switched off in wave 1; the ship's auto-aiming weapon is always off, so only the test hurts the enemies.
     /// </summary>
     private PlayerShip Level(int mission, bool quiet)
     {
-        Host.Start(Path.Combine(Path.GetTempPath(), "ss-enemy-" + Guid.NewGuid().ToString("N")));
-        Engine.OnException += errors.Add;
+        Host.Start(NewDataDir());
         Host.Wait(5);
         GameManager.instance.ChangeScene(0, mission);
         for (int i = 0; i < 300 && WaveManager.instance == null; i++)

@@ -1,17 +1,15 @@
 // Rule tests for the enemy parts (EnemyTint, EnemyPhase, EnemyPowerUp, ExawormController) and the ship's
 // FalconReborn, driven through Enemy and PlayerShip on objects put together here with the engine stand-in.
 using System;
-using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
-public class EnemyRulesTests : IDisposable
+public class EnemyRulesTests : EngineTest
 {
     private static readonly Color Body = new Color(0.2f, 0.4f, 0.6f, 1f);
-    private readonly List<Exception> errors = new List<Exception>();
     private readonly EnemyManager enemies;
     private readonly WaveManager waves;
 
@@ -20,7 +18,6 @@ public class EnemyRulesTests : IDisposable
     public EnemyRulesTests()
     {
         Engine.Reset();
-        Engine.OnException += errors.Add;
         Make<Camera>("Main Camera", c => c.gameObject.tag = "MainCamera");
         Make<ObjectManager>("ObjectManager");
         GameObject indicator = Prefab("Indicator", typeof(SpriteRenderer));
@@ -40,12 +37,6 @@ public class EnemyRulesTests : IDisposable
         });
         waves = Hidden<WaveManager>();
         waves.CurrentWave = 1;
-    }
-
-    public void Dispose()
-    {
-        Engine.OnException -= errors.Add;
-        Assert.Empty(errors);
     }
 
     private static T Make<T>(string name, Action<T> setup = null) where T : Component

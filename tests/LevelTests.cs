@@ -3,39 +3,20 @@
 // the chain.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-public class LevelTests : IDisposable
+public class LevelTests : EngineTest
 {
-    private readonly List<Exception> errors = new List<Exception>();
-
-    public LevelTests()
-    {
-        Engine.OnException += errors.Add;
-    }
-
-    public void Dispose()
-    {
-        Engine.OnException -= errors.Add;
-        Assert.Empty(errors);
-    }
-
-    private static string NewDir()
-    {
-        return Path.Combine(Path.GetTempPath(), "ss-level-" + Guid.NewGuid().ToString("N"));
-    }
-
     /// <summary>
     /// Launches the game, lets the save be changed, then starts a level (chapter -1: a survival stage) as the
     /// mission preview does, through the loading screen.
     /// </summary>
     private static void Play(int chapter, int mission, Action<SaveData> save = null, string dir = null)
     {
-        Host.Start(dir ?? NewDir());
+        Host.Start(dir ?? NewDataDir());
         Host.Wait(5);
         if (save != null)
         {
@@ -176,7 +157,7 @@ public class LevelTests : IDisposable
     [Fact]
     public void TutorialHoldsTheWavesOfMissionOneUntilItIsFirstCleared()
     {
-        string dir = NewDir();
+        string dir = NewDataDir();
         Play(0, 0, null, dir);
         Assert.NotNull(GameObject.Find("Tutorial"));
         Host.Wait(11);
@@ -196,7 +177,7 @@ public class LevelTests : IDisposable
     [Fact]
     public void PauseShowsTheMissionContinuesRestartsOrLeavesAndKeepsSettings()
     {
-        string dir = NewDir();
+        string dir = NewDataDir();
         Play(0, 1, Cleared, dir);
         Host.Wait(1);
         Host.Key(KeyCode.Escape);
@@ -265,7 +246,7 @@ public class LevelTests : IDisposable
     [Fact]
     public void MissionEndPaysRewardsPlaysTheTallyAndBannersThenReturnsToTheMenu()
     {
-        string dir = NewDir();
+        string dir = NewDataDir();
         Play(0, 0, null, dir);
         Assert.True(WaitFor(() => EndShown, 80));
         Assert.Equal("MISSION SUCCESS", Line("HUD/EndGameWindow/HeaderTitle"));
@@ -397,7 +378,7 @@ public class LevelTests : IDisposable
     [Fact]
     public void LastMissionOpensTheSurvivalStageAndTheNextChapterOnlyOnce()
     {
-        Host.Start(NewDir());
+        Host.Start(NewDataDir());
         Host.Wait(5);
         SaveData save = DataManager.instance.ActiveSaveData;
         for (int m = 0; m < 9; m++)

@@ -1,27 +1,19 @@
 // Job tests for the main menu (navigation and dialogs, mission select, ship, power-up loadout, survival list,
 // starting a mission) and rule tests for the branches they rest on (locked or open mission box, PUSelector's
 // deselect and replace).
-using System;
-using System.IO;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class MenuTests
+public class MenuTests : EngineTest
 {
     private static string Launch(string dir = null)
     {
-        dir = dir ?? Path.Combine(Path.GetTempPath(), "ss-menu-" + Guid.NewGuid().ToString("N"));
+        dir = dir ?? NewDataDir();
         Host.Start(dir);
         Host.Wait(5);
         return dir;
-    }
-
-    private static void Click(string name)
-    {
-        Host.Click(name);
-        Host.Wait(1);
     }
 
     private static void Escape()

@@ -1,31 +1,21 @@
 // The player's side in a level (issue 4, jobs 2 and 3): the ship and its weapons through the host's level scene
 // and commands, plus rule tests of penetration, homing, self-destruct, energy and charge, and the joystick modes.
 using System;
-using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-public class PlayerTests : IDisposable
+public class PlayerTests : EngineTest
 {
-    private readonly List<Exception> errors = new List<Exception>();
     private GameObject dummy;
-
-    public void Dispose()
-    {
-        Engine.OnException -= errors.Add;
-        Assert.Empty(errors);
-    }
 
     /// <summary>
     /// A fresh first launch, then mission 1-1 from the menu's data (with the given stick mode and ship).
     /// </summary>
     private void Level(int controlMode = 1, string ship = "RedFalcon")
     {
-        Host.Start(Path.Combine(Path.GetTempPath(), "PlayerTests", Guid.NewGuid().ToString("N")));
-        Engine.OnException += errors.Add;
+        Host.Start(NewDataDir());
         Host.Wait(5);
         DataManager.instance.ActiveSettings.ControlMode = controlMode;
         DataManager.instance.ActiveSaveData.ActiveShip = ship;
@@ -438,7 +428,6 @@ public class PlayerTests : IDisposable
     public void EarlyGunFansItsBurstsAtTheMouseWhileTheButtonIsHeld()
     {
         Engine.Reset();
-        Engine.OnException += errors.Add;
         using (Engine.Prefabs())
         {
             Engine.RegisterResource("Objects/Player/Pellet", new GameObject("Pellet"));

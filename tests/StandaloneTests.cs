@@ -1,7 +1,6 @@
 // One test per first-commit script that no scene holds (Basics, Sequences, test, newew, Enemy_AIWinge): each is
 // attached as a scene designer would, inspector fields set inside a scene build (so Awake/Start wait for them).
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -9,20 +8,11 @@ using Xunit;
 using Object = UnityEngine.Object;
 using Random = UnityEngine.Random;
 
-public class StandaloneTests : IDisposable
+public class StandaloneTests : EngineTest
 {
-    private readonly List<Exception> errors = new List<Exception>();
-
     public StandaloneTests()
     {
         Engine.Reset();
-        Engine.OnException += errors.Add;
-    }
-
-    public void Dispose()
-    {
-        Engine.OnException -= errors.Add;
-        Assert.Empty(errors);
     }
 
     private static void Scene(Action build)

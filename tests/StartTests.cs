@@ -1,16 +1,10 @@
 // Job tests for the start: splash to the main menu, the save created then loaded back, the loading screen.
-using System;
 using System.IO;
 using UnityEngine;
 using Xunit;
 
-public class StartTests
+public class StartTests : EngineTest
 {
-    private static string NewDataDir()
-    {
-        return Path.Combine(Path.GetTempPath(), "ss-start-" + Guid.NewGuid().ToString("N"));
-    }
-
     [Fact]
     public void FirstLaunchCreatesTheSaveAndOpensTheMainMenu()
     {

@@ -1,20 +1,14 @@
 // Job tests for the store (boxes, purchases, Solarite packs, free Solarites, the counter's more button) and rule
 // tests for the branches they rest on (locked or open item, prerequisite, too few Solarites).
 using System;
-using System.IO;
 using System.Reflection;
 using AppodealAds.Unity.Api;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
 
-public class StoreTests
+public class StoreTests : EngineTest
 {
-    private static string NewDataDir()
-    {
-        return Path.Combine(Path.GetTempPath(), "ss-store-" + Guid.NewGuid().ToString("N"));
-    }
-
     // A first launch with that many Solarites, in the main menu.
     private static string Launch(int solarites)
     {
@@ -25,12 +19,6 @@ public class StoreTests
         Host.Wait(5);
         DataManager.instance.ActiveSaveData.Solarites = solarites;
         return dir;
-    }
-
-    private static void Click(string name)
-    {
-        Host.Click(name);
-        Host.Wait(1);
     }
 
     private static SaveData Relaunch(string dir)

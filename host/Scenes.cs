@@ -15,7 +15,7 @@ public static class Scenes
             LevelScene.RegisterPrefabs();
         }
         Engine.RegisterScene(Host.FirstScene, StartScene.Create);
-        Engine.RegisterScene("mainmenu", MainMenuScene.Build);
+        Engine.RegisterScene("mainmenu", MainMenuScene.Create);
         Engine.RegisterScene("loadingscreen", LoadingScene.Create);
         Chapter[] chapters = GameData.CreateChapters();
         for (int c = 0; c < chapters.Length; c++)

@@ -95,19 +95,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public T[] GetComponents<T>()
-        {
-            List<T> found = new List<T>();
-            foreach (Component c in components)
-            {
-                if (c is T t && !c.destroyed)
-                {
-                    found.Add(t);
-                }
-            }
-            return found.ToArray();
-        }
-
         // Depth first, this object first; only active objects unless includeInactive.
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
@@ -129,26 +116,6 @@ namespace UnityEngine
                 }
             }
             return default(T);
-        }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
-        {
-            List<T> found = new List<T>();
-            CollectInChildren(found, includeInactive);
-            return found.ToArray();
-        }
-
-        private void CollectInChildren<T>(List<T> found, bool includeInactive)
-        {
-            if (!includeInactive && !activeInHierarchy)
-            {
-                return;
-            }
-            found.AddRange(GetComponents<T>());
-            foreach (Transform child in transformRef.children)
-            {
-                child.owner.CollectInChildren(found, includeInactive);
-            }
         }
 
         // This object, then its parents; only active objects (Unity 5).

@@ -25,7 +25,7 @@ namespace UnityEngine
 
         public static float realtimeSinceStartup => (float)realTime;
 
-        public static int frameCount => frames;
+        internal static int frameCount => frames;
 
         public static float timeScale
         {

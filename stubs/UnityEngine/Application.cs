@@ -19,8 +19,10 @@ namespace UnityEngine
         // True from a load call until that scene has loaded.
         public static bool isLoadingLevel => Engine.IsLoading;
 
+        // Unity writes the preferences when the player quits.
         public static void Quit()
         {
+            PlayerPrefs.Save();
             Engine.QuitRequested = true;
         }
 

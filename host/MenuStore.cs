@@ -78,9 +78,7 @@ public static class MenuStore
         ShipDescriptionBox(category.transform);
 
         GameObject[] panels = { ships, weapons, devastations, restorations, solarites };
-        // On the always active canvas, so its Start opens the first tab with the scene, not at the first visit
-        // (which may come from a Solarite counter's more button, asking for the last tab).
-        TabNavigation navigation = storeLayer.transform.parent.gameObject.With<TabNavigation>(n =>
+        TabNavigation navigation = category.With<TabNavigation>(n =>
         {
             n.ScrollRect = scroll;
             n.ShopCategories = tabObjects.Select((t, i) => new TabNavigation.ShopCategory { Tab = t, Content = panels[i] }).ToArray();

@@ -33,7 +33,11 @@ public class TabNavigation : MonoBehaviour
 
     private void Start()
     {
-        OnTabPressed(ShopCategories[0].Tab);
+        // A tab pressed before the first frame (the Solarite counter's more button) is kept.
+        if(ActiveCategory.Tab == null)
+        {
+            OnTabPressed(ShopCategories[0].Tab);
+        }
     }
 
     private void OnEnable()

@@ -166,6 +166,12 @@ public class StoreTests : EngineTest
         Assert.Equal("GET MORE SOLARITE", preview.UIComponents.BuyInfo.text);
         Assert.Null(DataManager.instance.GetAffordableDevastatorData());
 
+        // Holding the buy button opens the Solarite tab; tapping it opens dialog 7.
+        Host.Hold("PurchaseButton", 0.2f);
+        Host.Wait(1);
+        Assert.Contains("SolariteContents/Solarite5000/Label", Host.Show());
+        Click("DevastationTab");
+        Click("BuyButton#3");
         Click("PurchaseButton");
         Assert.Same(MenuManager.instance.CustomDialogBoxes[7], MenuManager.instance.currentDialogBox);
         Click("BuySolariteButton");

@@ -96,7 +96,7 @@ public static class Host
     public static void Click(string name)
     {
         Button button = Find<Button>(name);
-        if (!UnderDimmer(button.transform))
+        if (!Covered(button.transform))
         {
             button.Click();
         }
@@ -104,18 +104,21 @@ public static class Host
     }
 
     /// <summary>
-    /// An open menu dialog's screen dimmer takes the taps meant for everything but the dialog.
+    /// An open menu dialog (over its screen dimmer) or the end of game window takes the taps meant for everything
+    /// but itself.
     /// </summary>
-    private static bool UnderDimmer(Transform node)
+    private static bool Covered(Transform node)
     {
         MenuManager menu = UnityEngine.Object.FindObjectOfType<MenuManager>();
-        if (menu == null || menu.currentDialogBox == null)
+        EndGameWindow end = UnityEngine.Object.FindObjectOfType<EndGameWindow>();
+        GameObject cover = menu != null && menu.currentDialogBox != null ? menu.currentDialogBox : end != null ? end.gameObject : null;
+        if (cover == null)
         {
             return false;
         }
         for (; node != null; node = node.parent)
         {
-            if (node == menu.currentDialogBox.transform)
+            if (node == cover.transform)
             {
                 return false;
             }

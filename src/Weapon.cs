@@ -181,6 +181,12 @@ public class Weapon : MonoBehaviour
 
 	private void EnergyRegenerationLoop()
 	{
+		// Nothing regenerates while paused: the time conversion below divides by the zero time scale.
+		if (TimeManager.instance.IsPaused)
+		{
+			return;
+		}
+
 		// No regeneration while charging or before the last attack's cooldown ends. This uses the
 		// last attack's cooldown only.
 		if (Energy < MaxEnergy && Charge == 0f && Time.time > Attacks[Attacks.Length - 1].LastFireTime)

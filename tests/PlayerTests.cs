@@ -279,6 +279,11 @@ public class PlayerTests : EngineTest
         Assert.Equal(lastShot, gun.Attacks[0].LastFireTime);
         // Regained from the end of the last shot's delay: 50 a second for 1 - 0.12 s.
         Near(44, gun.Energy, 1);
+        // A pause holds the energy where it is.
+        Host.Background();
+        Host.Wait(0.5f);
+        Near(44, gun.Energy, 1);
+        Host.Key(KeyCode.Escape);
         Sticks.ShootValue = Vector2.zero;
         Host.Wait(1.2f);
         Assert.False(gun.EnergyReclaim);

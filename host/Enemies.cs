@@ -301,6 +301,8 @@ public static class Enemies
         laser.transform.localPosition = new Vector3(0f, 12f, 0f);
         laser.With<SpriteRenderer>(r => r.sprite = Build.Sprite("BossLaser"));
         laser.With<BoxCollider2D>(b => { b.isTrigger = true; b.size = new Vector2(1.2f, 20f); });
+        // A body of its own, so touching the beam is not touching the boss.
+        laser.With<Rigidbody2D>();
         laser.With<Animation>(a =>
         {
             a.AddClip(new AnimationClip("grow", 0.5f), "grow");

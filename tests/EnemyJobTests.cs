@@ -135,6 +135,28 @@ public class EnemyJobTests : EngineTest
         Assert.Contains(gunner.gameObject, EnemyManager.instance.ActiveEnemies);
     }
 
+    [Fact]
+    public void TheBossLaserGrowsHurtsTheShipInsideItThenEnds()
+    {
+        PlayerShip ship = Level(0, true);
+        WaitUntil(() => !ship.IsInvulnerable, 6);
+        Enemy boss = Spawn(Enemies.Boss, 20, -30, true);
+        GameObject laser = boss.transform.Find("Laser").gameObject;
+        LaserBeam beam = laser.GetComponent<LaserBeam>();
+        WaitUntil(() => laser.activeSelf, 4);
+        Engine.Step();
+        Assert.True(laser.GetComponent<Animation>()["grow"].time > 0 && !beam.DamageOn);
+        WaitUntil(() => beam.DamageOn, 0.6f);
+        // Flying in hits with the boss's touch (the beam is part of its body); once the shield is down the beam burns.
+        ship.transform.position = laser.transform.position;
+        Host.Wait(0.1f);
+        ship.IsInvulnerable = false;
+        int hull = ship.CurrentHealth;
+        Host.Wait(0.1f);
+        Assert.Equal(hull - 40, ship.CurrentHealth);
+        WaitUntil(() => !laser.activeSelf, 3);
+    }
+
     // ---- Job 5: power-ups ----
 
     [Fact]

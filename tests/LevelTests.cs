@@ -120,7 +120,17 @@ public class LevelTests : EngineTest
     [Fact]
     public void HudShowsHealthIndicatorsAbilityAndFollowsTheShip()
     {
-        Play(0, 1, Cleared);
+        var log = new System.IO.StringWriter();
+        System.IO.TextWriter stdout = Console.Out;
+        Play(0, 1, save => { Cleared(save); Console.SetOut(log); });
+        Console.SetOut(stdout);
+        // The warp-in: a white flash on channel 1 (over the ship's cyan one), a camera shake, radio chatter; the
+        // canvas gets the main camera, and CanvasFix's re-activation after the load leaves its log line.
+        Assert.Equal(1f, ScreenFader.instance.FadeChannel[1].GetComponent<UnityEngine.UI.Image>().color.r);
+        Assert.True(((Vector2)Camera.main.transform.position).magnitude > 0.05f);
+        Assert.True(GameObject.Find("RadioChatter").GetComponent<AudioSource>().isPlaying);
+        Assert.Same(Camera.main, GameObject.Find("HUD").GetComponent<Canvas>().worldCamera);
+        Assert.Contains("ASASA", log.ToString());
         Assert.Equal("1000/1000", Line("HUD/HPBar/HPSlider/HPText"));
         Assert.NotNull(ScreenFader.instance.FadeChannel[0]);
         Assert.Equal(6, GameObject.Find("Stars").transform.childCount);
@@ -139,6 +149,15 @@ public class LevelTests : EngineTest
         Assert.True(Ship.transform.position.x > 3);
         Assert.True(Camera.main.transform.position.x > 1);
         Assert.Equal(Ship.transform.position, Object.FindObjectOfType<ShipIndicator>().transform.position);
+
+        // The background: stars and planet lag the camera (parallax 0.9, 0.7), the planet turns and the moon orbits
+        // it up, the dust turns and its particles' start rotation follows.
+        Transform planet = GameObject.Find("Planet").transform, moon = GameObject.Find("Moon").transform, dust = GameObject.Find("SpaceDust").transform;
+        float x = Camera.main.transform.position.x;
+        Assert.Equal((0.9f * x, 20 + 0.7f * x), (GameObject.Find("Stars").transform.position.x, planet.position.x));
+        Assert.True(planet.eulerAngles.z > 5 && dust.eulerAngles.z > 5);
+        Assert.True(moon.position.y - planet.position.y > 2);
+        Assert.Equal(-dust.eulerAngles.z * Mathf.Deg2Rad, dust.GetComponent<ParticleSystem>().startRotation, 0.01f);
 
         // A hit: health bar and a red flash.
         Hit(100);

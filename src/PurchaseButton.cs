@@ -32,10 +32,9 @@ public class PurchaseButton : Button
                 {
                     if (PreviewInstance.Type == ContentType.Ships)
                     {
-                        DataManager.instance.ActiveSaveData.UpgradeShip(PreviewInstance.Name);
-                        // The cost is read after UpgradeShip, at the CurrentLevel DataManager then
-                        // reports.
+                        // The cost is read before UpgradeShip, at the CurrentLevel the preview shows.
                         DataManager.instance.ActiveSaveData.Solarites -= DataManager.instance.GetShipData(PreviewInstance.Name).UpgradeCost[DataManager.instance.GetShipData(PreviewInstance.Name).CurrentLevel];
+                        DataManager.instance.ActiveSaveData.UpgradeShip(PreviewInstance.Name);
                     }
                     else
                     {

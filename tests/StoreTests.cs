@@ -1,4 +1,4 @@
-// Job tests for the store (boxes, purchases, Solarite packs, free Solarites, the counter's more button) and rule
+// Job tests for the store (boxes, purchases, hold-to-buy upgrades, Solarite packs, free Solarites, the counter's more button) and rule
 // tests for the branches they rest on (locked or open item, prerequisite, too few Solarites).
 using System;
 using System.Reflection;
@@ -69,6 +69,26 @@ public class StoreTests : EngineTest
         SaveData save = Relaunch(dir);
         Assert.Contains("TimeWarp", save.Devastations);
         Assert.Contains("ChainLightning", save.Weapons);
+    }
+
+    [Fact]
+    public void HoldToBuyChargesTheShownShipUpgradePrice()
+    {
+        Launch(6000);
+        Click("StoreButton");
+        Click("ShipTab");
+        Click("BuyButton#1");
+        Assert.Contains("Preview/PurchaseButton/Cost: 1 500", Host.Show());
+        Host.Hold("PurchaseButton", 1.2f);
+        Assert.Equal(4500, DataManager.instance.ActiveSaveData.Solarites);
+
+        // The last upgrade, LV 2 to 3.
+        Click("BackButton");
+        Click("BuyButton#1");
+        Assert.Contains("Preview/PurchaseButton/Cost: 4 000", Host.Show());
+        Host.Hold("PurchaseButton", 1.2f);
+        Assert.Equal(500, DataManager.instance.ActiveSaveData.Solarites);
+        Assert.Equal(3, DataManager.instance.GetShipData("RedFalcon").CurrentLevel);
     }
 
     [Fact]

@@ -163,20 +163,19 @@ public class ScoreManager : MonoBehaviour
     {
 		// A hit removes ChainBreakRatio of the chain, but at least ChainBreakMinimumQuantity; for
 		// example a chain of 10 at 0.2 with minimum 3 drops to 7. chainScore is then set to the
-		// lower bound for that level.
+		// lowest score of that level, just above the bound below it.
 		int ChainDecayFraction = Mathf.RoundToInt(ChainBreakRatio * currentChain);
-        currentChain -= ChainBreakMinimumQuantity > ChainDecayFraction ? ChainBreakMinimumQuantity : ChainDecayFraction;
-        if (currentChain < 0)
+        int newChain = currentChain - (ChainBreakMinimumQuantity > ChainDecayFraction ? ChainBreakMinimumQuantity : ChainDecayFraction);
+        if (newChain < 0)
         {
-            currentChain = 0;
+            newChain = 0;
         }
-        chainScore = (currentChain > 0) ? chainBounds[currentChain - 1] : 0;
+        chainScore = (newChain > 0) ? chainBounds[newChain - 1] + 1 : 0;
 
 		UpdateChainCounter();
     }
     public void ScoreOnPlayerDestroyed()
     {
-        currentChain = 0;
         chainScore = 0;
 
 		UpdateChainCounter();

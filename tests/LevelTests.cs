@@ -378,17 +378,20 @@ public class LevelTests : EngineTest
         score.AddScore(-5);
         Assert.Equal(280, score.Score);
 
-        // A hit takes half the chain (at least 2) and sets the chain score on the lower level's bound, which
-        // counts as one level less: 4 -> 1.
+        // A hit takes half the chain (at least 2): 4 -> 2, then 2 -> 0, where the wave's multiplier shows.
         score.ScoreOnPlayerHit();
-        Assert.Equal("2", Line("HUD/Score/Multiplier/MultiplierValue"));
+        Assert.Equal("3", Line("HUD/Score/Multiplier/MultiplierValue"));
         Assert.Equal("", Line("HUD/Score/Multiplier/MultiplierLabel"));
+        score.ScoreOnPlayerHit();
+        Assert.Equal("1", Line("HUD/Score/Multiplier/MultiplierValue"));
         score.AddScore(3000, true);
         Assert.Equal("GODLIKE", Line("HUD/Score/Multiplier/MultiplierLabel"));
         score.ScoreOnPlayerHit();
         Assert.Equal("AMAZING", Line("HUD/Score/Multiplier/MultiplierLabel"));
-        // The ship's end clears the chain (the label keeps its last text: the level did not change from 0).
+        // The ship's end clears the chain and its label.
         score.ScoreOnPlayerDestroyed();
+        Assert.Equal("1", Line("HUD/Score/Multiplier/MultiplierValue"));
+        Assert.Equal("", Line("HUD/Score/Multiplier/MultiplierLabel"));
         int before = score.Score;
         score.AddScore(10, false);
         Assert.Equal(before + 10, score.Score);

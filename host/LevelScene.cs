@@ -377,7 +377,7 @@ public static class LevelScene
         ui.YesButton = Build.Button("YesButton", confirmation.transform, null, "YES");
         ui.NoButton = Build.Button("NoButton", confirmation.transform, null, "NO");
         ui.VolumeSlider = Build.UI("VolumeSlider", t).With<Slider>();
-        ui.MusicToggle = Build.UI("MusicToggle", t).With<Toggle>();
+        ui.MusicToggle = Build.UI("MusicToggle", t).With<Toggle>(x => x.isOn = true); // on, as Unity creates it
         PauseWindow window = go.With<PauseWindow>(w => w.UIReferences = ui);
         ui.VolumeSlider.onValueChanged.AddListener(window.SetSoundVolume);
         ui.MusicToggle.onValueChanged.AddListener(window.MusicToggle);

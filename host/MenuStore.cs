@@ -67,7 +67,7 @@ public static class MenuStore
         GameObject solarites = Panel("SolariteContents", scroll.transform);
         CashShopPanel(solarites);
 
-        // The weapon shop's own buy and info boxes, and the ship description box, beside the panels.
+        // The weapon shop's own buy and info boxes, beside the panels.
         weapons.With<WeaponShopContentManager>(m =>
         {
             m.WeaponContents = data.WeaponsList.Select(w => w.ItemName).ToArray();
@@ -75,7 +75,6 @@ public static class MenuStore
             m.WeaponConfirmationBox = WeaponConfirmationBox(category.transform);
             m.WeaponDescriptionBox = WeaponDescriptionBox(category.transform);
         });
-        ShipDescriptionBox(category.transform);
 
         GameObject[] panels = { ships, weapons, devastations, restorations, solarites };
         TabNavigation navigation = category.With<TabNavigation>(n =>
@@ -254,12 +253,25 @@ public static class MenuStore
         ui.BuyCost = Build.Text("Cost", buy.transform);
         ui.BuyInfo = Build.Text("Info", buy.transform);
         Build.Button("BackButton", preview.transform, () => MenuManager.instance.SublayerChange("Category"), "BACK");
+        // Opens an owned ship's info box (built last, over the preview).
+        Build.Button("ShipInfoButton", preview.transform, () =>
+        {
+            ContentPreview shown = preview.GetComponent<ContentPreview>();
+            if (shown.Type == ContentType.Ships && DataManager.instance.GetShipData(shown.Name).CurrentLevel > 0)
+            {
+                GameObject box = preview.transform.Find("ShipInfoBox").gameObject;
+                box.SetActive(true);
+                box.GetComponent<ShipDescription>().UpdateContent(shown.Name);
+                box.GetComponent<Animator>().SetBool("Display", true);
+            }
+        }, "SHIP INFO");
 
         preview.With<ContentPreview>(p =>
         {
             p.UIComponents = ui;
             p.ScrollRectComponent = scroll;
         });
+        ShipDescriptionBox(preview.transform);
     }
 
     private static GameObject WeaponCardPrefab()

@@ -263,6 +263,33 @@ public class LevelTests : EngineTest
     }
 
     [Fact]
+    public void HpBarPulsesRedBelowAFifthAndTurnsWhiteWhenHealedAboveIt()
+    {
+        Play(0, 0);
+        // Each change below a fifth starts another red pulse, from the colour the last one left.
+        Hit(850);
+        Host.Wait(0.3f);
+        Hit(50);
+        Host.Wait(1);
+        UnityEngine.UI.Text text = Host.Find<UnityEngine.UI.Text>("HPText");
+        Assert.NotEqual(Color.white, text.color);
+        Ship.CurrentHealth = 900;
+        Host.Wait(1);
+        Assert.Equal("900/1000", text.text);
+        Assert.Equal(Color.white, text.color);
+    }
+
+    [Fact]
+    public void MusicSavedOffIsOffInTheNextLevel()
+    {
+        Play(0, 1, save => { Cleared(save); PlayerPrefs.SetInt("IsMusicOn", 0); });
+        // The pause window applies the saved setting when it opens.
+        Host.Key(KeyCode.Escape);
+        Assert.False(Host.Find<UnityEngine.UI.Toggle>("MusicToggle").isOn);
+        Assert.False(Camera.main.GetComponent<AudioSource>().enabled);
+    }
+
+    [Fact]
     public void MissionEndPaysRewardsPlaysTheTallyAndBannersThenReturnsToTheMenu()
     {
         string dir = NewDataDir();

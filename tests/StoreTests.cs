@@ -1,4 +1,4 @@
-// Job tests for the store (boxes, purchases, hold-to-buy upgrades, Solarite packs, free Solarites, the counter's more button) and rule
+// Job tests for the store (boxes, purchases, hold-to-buy upgrades, the ship info box, Solarite packs, free Solarites, the counter's more button) and rule
 // tests for the branches they rest on (locked or open item, prerequisite, too few Solarites).
 using System;
 using System.Reflection;
@@ -89,6 +89,23 @@ public class StoreTests : EngineTest
         Host.Hold("PurchaseButton", 1.2f);
         Assert.Equal(500, DataManager.instance.ActiveSaveData.Solarites);
         Assert.Equal(3, DataManager.instance.GetShipData("RedFalcon").CurrentLevel);
+    }
+
+    [Fact]
+    public void ShipInfoBoxShowsAnOwnedShipAtItsLevel()
+    {
+        Launch(0);
+        DataManager.instance.ActiveSaveData.UpgradeShip("RedFalcon");
+        Click("StoreButton");
+        Click("InfoButton#1");
+        Click("ShipInfoButton");
+        PlayerShip ship = DataManager.instance.GetShipData("RedFalcon").GetGameObject(2).GetComponent<PlayerShip>();
+        string shown = Host.Show();
+        Assert.Contains("ShipInfoBox/Title: RED FALCON <color=#32BEE9ff>LV 2</color>", shown);
+        Assert.Contains("ShipInfoBox/HP: " + ship.MaxHealth.ToString("n", IntFormatter.SpaceSeparator()), shown);
+        Assert.Contains("ShipInfoBox/Speed: " + ship.Speed.ToString("n", IntFormatter.SpaceSeparator()), shown);
+        Click("CloseButton");
+        Assert.DoesNotContain("ShipInfoBox", Host.Show());
     }
 
     [Fact]

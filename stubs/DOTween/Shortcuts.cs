@@ -1,6 +1,7 @@
 // Stand-in for DOTween's shortcut extensions (DG.Tweening): the DO... methods on the components the
 // scripts animate, each tween recording its component as target, plus DOKill/DORewind by target.
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -118,11 +119,14 @@ namespace DG.Tweening
             return n;
         }
 
-        // Sends the tweens on this target back to their start values and pauses them. Returns how many.
+        // Sends the tweens on this target back to their start values, newest first (the oldest's start
+        // stands), and pauses them. Returns how many.
         public static int DORewind(this Component target, bool includeDelay = true)
         {
             int n = 0;
-            foreach (Tween t in TweenManager.OnTarget(target))
+            List<Tween> found = TweenManager.OnTarget(target);
+            found.Reverse();
+            foreach (Tween t in found)
             {
                 t.Rewind();
                 t.paused = true;

@@ -21,6 +21,7 @@ public class BackgroundRenderer : MonoBehaviour
         {
             CreateElement(true);
         }
+        StartCoroutine(GenerateBackground());
     }
 
     System.Collections.IEnumerator GenerateBackground()

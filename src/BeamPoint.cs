@@ -40,7 +40,10 @@ public class BeamPoint : MonoBehaviour
             yield return Yielders.Get(Duration);
             LaserBeam.GetComponent<LaserBeam>().DamageOn = false;
             AnimComp.Play("shrink");
-            yield return Yielders.Get(AnimComp["shrink"].length / ChargingSpeed);
+            if (ChargingSpeed > 0)
+            {
+                yield return Yielders.Get(AnimComp["shrink"].length / ChargingSpeed);
+            }
             LaserBeam.SetActive(false);
         }
         else if (Toggle)
@@ -65,7 +68,10 @@ public class BeamPoint : MonoBehaviour
                 LaserBeam.GetComponent<LaserBeam>().DamageOn = false;
                 AnimComp.Play("shrink");
 
-                yield return Yielders.Get(AnimComp["shrink"].length / ChargingSpeed);
+                if (ChargingSpeed > 0)
+                {
+                    yield return Yielders.Get(AnimComp["shrink"].length / ChargingSpeed);
+                }
                 LaserBeam.SetActive(false);
             }
         }

@@ -25,10 +25,10 @@ public class BulletRemover : MonoBehaviour {
         else {
             if(Delay >= 0) {
                 yield return Yielders.Get(Delay);
-                IsActiveRemoving = true;
-                yield return null;
-                IsActiveRemoving = false;
             }
+            IsActiveRemoving = true;
+            yield return null;
+            IsActiveRemoving = false;
         }
     }
 

@@ -213,9 +213,9 @@ public class EnemyActions : MonoBehaviour
 
     public void SetAnimationSpeed(float value)
     {
-        // CurrentPlaying stays null until PlayAnimation runs; the isPlaying check guards the usual
-        // case.
-        if (AnimComp != null && AnimComp.isPlaying)
+        // CurrentPlaying stays null until PlayAnimation runs, so a clip playing before any action
+        // keeps its speed.
+        if (AnimComp != null && AnimComp.isPlaying && CurrentPlaying != null)
         {
             CurrentPlaying.speed = value;
         }

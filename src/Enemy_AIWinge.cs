@@ -20,7 +20,7 @@ public class Enemy_AIWinge : MonoBehaviour
 		
 	void Start () 
 	{
-		// With no "Player" object, Player stays null and Update throws.
+		// With no "Player" object, Player stays null and Update looks for one.
 		if (GameObject.FindGameObjectWithTag("Player"))
 		{
 			Player = GameObject.FindGameObjectWithTag("Player");
@@ -30,6 +30,11 @@ public class Enemy_AIWinge : MonoBehaviour
 
 	void Update () 
 	{
+		if (!Player)
+		{
+			Player = GameObject.FindGameObjectWithTag("Player");
+			return;
+		}
 		if (Time.time >= ThinkTime)
 		{
 			ThinkTime = Time.time + Random.Range(ThinkTimeMin,ThinkTimeMax);

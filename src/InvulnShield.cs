@@ -6,6 +6,7 @@ public class InvulnShield : MonoBehaviour {
 
 	public void OpenShield(){
 		IsInvulnerable = true;
+		StopAllCoroutines();
 		StartCoroutine(StopShield());
 	}
 	

@@ -44,7 +44,8 @@ public class MoveSequencer : MonoBehaviour
         else 
         {
             // The tween loops forever, going to the target and back. The coroutine ends right
-            // after starting it.
+            // after starting it; the tween of an earlier enable is killed first.
+            transform.DOKill();
             transform.DOMove(VectorTarget, Speed).SetLoops(-1, LoopType.Yoyo).SetEase(Ease.InOutQuad);
         }
     }

@@ -85,14 +85,15 @@ public class PULifesteal : MonoBehaviour
         }
         // Recycled after 40 frames whether or not it has reached the player.
         ObjectManager.instance.RecycleObject(SpawnParticle, null, 0f, false);
+        Particles.Remove(SpawnParticle);
     }
 
     public void KillObject()
     {
         //Stop and recycle particles
         PowerUpManager.instance.Lifesteals.Remove(this);
-        // Particles already recycled by ParticleMovement stay in the list, so they are passed to
-        // RecycleObject again here.
+        // Particles that ParticleMovement recycled have left the list; only those still moving are
+        // recycled here.
         foreach (GameObject Particle in Particles)
         {
             ObjectManager.instance.RecycleObject(Particle, null, 0f, false);

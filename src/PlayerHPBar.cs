@@ -30,6 +30,11 @@ public class PlayerHPBar : MonoBehaviour
 			// Below 20% both fill and text pulse red without end. Negative health shows as 0.
 			if (UIHealth < (MaxHealth * 0.2f))
 			{
+				// The pulse of an earlier hit is rewound and killed, so pulses never stack.
+				FillImage.DORewind(true);
+				FillImage.DOKill(false);
+				TextComponent.DORewind(true);
+				TextComponent.DOKill(false);
 				FillImage.DOColor(Color.red, 0.2f).SetLoops(-1, LoopType.Yoyo);
 				TextComponent.DOColor(Color.red, 0.2f).SetLoops(-1, LoopType.Yoyo);
 

@@ -154,6 +154,7 @@ public class Projectile : MonoBehaviour
         transform.localScale = defaultScale;
         turnAngleRoutine = null;
         followTargetRoutine = null;
+        moveTarget = Vector3.zero;
         StartCoroutine(StartSequence());
 
         if (Muzzleflash != null)

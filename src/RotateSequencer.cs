@@ -47,7 +47,7 @@ public class RotateSequencer : MonoBehaviour
                 deltaAngle += Time.deltaTime * Accel;
                 yield return null;
             }
-            deltaAngle = Speed - Time.deltaTime * Accel;
+            deltaAngle = Mathf.Sign(deltaAngle) * Speed - Time.deltaTime * Accel;
 
             Accel = -Accel;
         }

@@ -153,8 +153,8 @@ public class ScoreManager : MonoBehaviour
 				return i;
 			}
 		}
-		// Past the last bound this returns -1, which UpdateChainCounter then stores as the chain.
-		return -1;
+		// Past the last bound the chain stays at the highest level.
+		return MAXCHAIN - 1;
 	}
 	#endregion
 

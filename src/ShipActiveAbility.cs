@@ -40,7 +40,7 @@ public class ShipActiveAbility : MonoBehaviour
     {
         // Resumes a cooldown that was cut short when the object was disabled, since coroutines
         // stop on disable.
-        if(currentCooldown < Cooldown)
+        if(CooldownProgress < 1)
         {
             StartCoroutine(CooldownCoroutine());
         }

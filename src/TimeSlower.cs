@@ -43,7 +43,7 @@ public class TimeSlower : MonoBehaviour
 
         Time.timeScale = TimeScale;
         // Scales physics steps with time so motion stays smooth in slow motion.
-        Time.fixedDeltaTime *= TimeScale;
+        Time.fixedDeltaTime = 0.02f * TimeScale;
         TimeManager.instance.CurrentTimescale = TimeScale;
 
         while (TimeRemaining > 0)

@@ -15,9 +15,9 @@ public class test : MonoBehaviour {
 				GetComponent<Animation>().Play ("test");
 			
 		}
-		if(Input.GetMouseButton (0)){
+		if(Input.GetMouseButtonDown (0)){
 			// Negative speed plays backward, so time is set to the end first or nothing would
-			// play.
+			// play; only on the press, so a held button lets it run back.
 			GetComponent<Animation>()["test"].speed= -1;
 			GetComponent<Animation>()["test"].time = GetComponent<Animation>()["test"].length;
 				GetComponent<Animation>().Play ("test");

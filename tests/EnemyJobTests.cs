@@ -155,6 +155,19 @@ public class EnemyJobTests : EngineTest
         Host.Wait(0.1f);
         Assert.Equal(hull - 40, ship.CurrentHealth);
         WaitUntil(() => !laser.activeSelf, 3);
+
+        // With no charging the beam shows at once and ends after its 2 s; as a toggle it goes off at once.
+        BeamPoint point = boss.GetComponent<BeamPoint>();
+        boss.GetComponent<EnemyActions>().StopActions();
+        point.ChargingSpeed = 0;
+        point.FireBeam();
+        Assert.True(laser.activeSelf && beam.DamageOn);
+        WaitUntil(() => !laser.activeSelf, 2.1f);
+        point.Toggle = true;
+        point.FireBeam();
+        Assert.True(beam.DamageOn);
+        point.FireBeam();
+        Assert.False(laser.activeSelf);
     }
 
     // ---- Job 5: power-ups ----

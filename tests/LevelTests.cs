@@ -133,7 +133,8 @@ public class LevelTests : EngineTest
         Assert.Contains("ASASA", log.ToString());
         Assert.Equal("1000/1000", Line("HUD/HPBar/HPSlider/HPText"));
         Assert.NotNull(ScreenFader.instance.FadeChannel[0]);
-        Assert.Equal(6, GameObject.Find("Stars").transform.childCount);
+        // Six prewarmed stars and the first of one every half second.
+        Assert.Equal(7, GameObject.Find("Stars").transform.childCount);
 
         // Enemies get an edge marker, visible while they are off screen.
         Host.Wait(1.8f);
@@ -158,6 +159,7 @@ public class LevelTests : EngineTest
         Assert.True(planet.eulerAngles.z > 5 && dust.eulerAngles.z > 5);
         Assert.True(moon.position.y - planet.position.y > 2);
         Assert.Equal(-dust.eulerAngles.z * Mathf.Deg2Rad, dust.GetComponent<ParticleSystem>().startRotation, 0.01f);
+        Assert.True(GameObject.Find("Stars").transform.childCount > 10);
 
         // A hit: health bar and a red flash.
         Hit(100);
@@ -165,12 +167,22 @@ public class LevelTests : EngineTest
         Assert.Equal("900/1000", Line("HUD/HPBar/HPSlider/HPText"));
         Assert.NotNull(ScreenFader.instance.FadeChannel[0]);
 
-        // The ability: ready (after the cooldown it starts with), used, cooling down.
-        Assert.True(WaitFor(() => Line("HUD/AbilityButton/IndicatorText") == "ABILITY READY", 8));
+        // The ability: ready from the start, used, cooling down.
+        Assert.Equal("ABILITY READY", Line("HUD/AbilityButton/IndicatorText"));
         Host.Click("AbilityButton");
         Assert.True(Ship.GetComponent<ShipActiveAbility>().CooldownProgress < 1);
         Host.Click("AbilityButton");
         Assert.Equal("ABILITY COOLDOWN", Line("HUD/AbilityButton/IndicatorText"));
+
+        // The dust's turn swings between plus and minus 20 degrees a second, its speed changing smoothly.
+        float last = dust.eulerAngles.z, step = 0;
+        for (int i = 0; i < 12 * 60; i++)
+        {
+            Engine.Step();
+            float next = Mathf.DeltaAngle(last, dust.eulerAngles.z);
+            Assert.True(i == 0 || Mathf.Abs(next - step) < 0.01f, $"turn step {step} -> {next}");
+            (last, step) = (dust.eulerAngles.z, next);
+        }
     }
 
     [Fact]
@@ -415,6 +427,10 @@ public class LevelTests : EngineTest
         Assert.Equal("GODLIKE", Line("HUD/Score/Multiplier/MultiplierLabel"));
         score.ScoreOnPlayerHit();
         Assert.Equal("AMAZING", Line("HUD/Score/Multiplier/MultiplierLabel"));
+        // Past the last level's bound the chain stays at that level (99).
+        score.AddScore(20000, true);
+        Assert.Equal("100", Line("HUD/Score/Multiplier/MultiplierValue"));
+        Assert.Equal("GODLIKE", Line("HUD/Score/Multiplier/MultiplierLabel"));
         // The ship's end clears the chain and its label.
         score.ScoreOnPlayerDestroyed();
         Assert.Equal("1", Line("HUD/Score/Multiplier/MultiplierValue"));

@@ -236,6 +236,13 @@ public class PlayerTests : EngineTest
         Host.Wait(2);
         Assert.Equal(20, Lost(first));
         Assert.Equal(15, Lost(second));
+        // Fired again once it is back in its pool (its trail's 5 s), with nothing in range, the orb flies on up (but
+        // for the drift its body keeps from its last flight), not to its old target.
+        first.transform.position = second.transform.position = new Vector3(60, 12);
+        Host.Wait(5);
+        GameObject orb = Fire("ChainLightning", 20, 0);
+        Host.Wait(0.5f);
+        Near(20, orb.transform.position.x, 1.5f);
 
         // The shell's fuse burns out in open space: its blast hurts by distance (80 at the centre, half at Radius).
         Enemy close = Target(-18, 17);

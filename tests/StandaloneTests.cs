@@ -97,8 +97,8 @@ public class StandaloneTests : EngineTest
         Expect(1, -1, 0, 1);
     }
 
-    // Right button: speed 1 and Play (a playing clip is not rewound). Left button: speed -1 and time at the end,
-    // every frame it is held, so the clip only runs back once it is released.
+    // Right button: speed 1 and Play (a playing clip is not rewound). Left button: speed -1 and time at the end
+    // when it is pressed, so the clip runs back while it is held.
     [Fact]
     public void TestPlaysTheClipForwardOnRightButtonAndBackwardOnLeft()
     {
@@ -124,15 +124,13 @@ public class StandaloneTests : EngineTest
         Engine.Run(0.5f);
         Assert.True(anim.isPlaying);
         Near(-1, state.speed);
-        Near(1, state.time);
-        Input.SetMouseButton(0, false);
-        Engine.Run(0.5f);
-        Near(0.5f, state.time);
+        Near(31 / 60f, state.time);
         Engine.Run(0.6f);
         Assert.False(anim.isPlaying);
+        Input.SetMouseButton(0, false);
     }
 
-    // Each FixedUpdate: velocity = 0.8 * 10 * axes; the body turns to Atan2 of it (0 when still).
+    // Each FixedUpdate: velocity = 0.8 * 10 * axes; the body turns to Atan2 of it, and keeps its heading when still.
     [Fact]
     public void NewewSetsVelocityFromTheAxesAndFacesIt()
     {
@@ -152,7 +150,7 @@ public class StandaloneTests : EngineTest
         Input.SetAxis("Vertical", 0);
         Engine.Run(0.1f);
         Near(Vector3.zero, body.velocity);
-        NearAngle(0, body.transform.eulerAngles.z);
+        NearAngle(270, body.transform.eulerAngles.z);
     }
 
     // Decides at once, fires 2 s later three shots 0.2 s apart (one big bullet from turret 0, small ones from 1
@@ -197,5 +195,11 @@ public class StandaloneTests : EngineTest
         Assert.Equal((1, 2), (Shots(big), Shots(small)));
         Engine.Run(1.7f);
         Assert.Equal((3, 6), (Shots(big), Shots(small)));
+
+        // With the player gone it flies on, looking for another.
+        Vector2 course = enemy.GetComponent<Rigidbody2D>().velocity;
+        Object.Destroy(player.gameObject);
+        Engine.Run(1);
+        Near(course, enemy.GetComponent<Rigidbody2D>().velocity);
     }
 }

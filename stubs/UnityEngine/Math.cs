@@ -349,6 +349,7 @@ namespace UnityEngine
         public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
         public static float Pow(float f, float p) => (float)Math.Pow(f, p);
         public static float Abs(float f) => Math.Abs(f);
+        public static float Sign(float f) => f >= 0f ? 1f : -1f;
 
         // Math.Round: ties go to the even number, as in Unity.
         public static int RoundToInt(float f) => (int)Math.Round(f);

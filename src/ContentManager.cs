@@ -39,7 +39,7 @@ public class ContentManager : MonoBehaviour {
 			NewContentBox.transform.SetParent(transform);
 
 			NewRect.offsetMax = new Vector2(NewRect.offsetMax.x, 0);
-			NewRect.offsetMin = new Vector2(NewRect.offsetMax.x, 0);
+			NewRect.offsetMin = new Vector2(NewRect.offsetMin.x, 0);
 			NewRect.localScale = Vector3.one;
 			// Box centres sit at ContentHalfWidth + i * ContentDistance, e.g. 116, 366, 616 with
 			// the defaults.

@@ -53,9 +53,7 @@ public class ControlSetting : MonoBehaviour {
 	public void ChangeControlMode(int mode){
 		DataManager.instance.ActiveSettings.ControlMode = mode;
 		InputManager.instance.ControlMode = mode;
-		// ActiveIndex is preset to the new mode, so the switch hides the panel for the new mode
-		// rather than the old one.
-		SwitchComponent.ActiveIndex = mode;
+		// The switch hides the panel of the old mode (its ActiveIndex), then reveals the new one.
 		SwitchComponent.Switch(mode);
 
 		if(mode == 0){

@@ -68,6 +68,7 @@ public class DataManager : MonoBehaviour {
             if (!SurvivalStageList[i].IsUnlocked && ChapterList[i].Missions[9].IsCleared)
             {
                 ActiveSaveData.SavedSurvivalData.Add(new SaveData.SurvivalStats());
+                SaveData();
             }
         }
     }
@@ -318,10 +319,15 @@ public class DataManager : MonoBehaviour {
         string fPath = DataFilepath;
         FileStream stream = File.Open(fPath, FileMode.Open);
 
-        ActiveSaveData = (SaveData)formatter.Deserialize(stream);
-        ReadSaveData();
-
-        stream.Close();
+        try
+        {
+            ActiveSaveData = (SaveData)formatter.Deserialize(stream);
+            ReadSaveData();
+        }
+        finally
+        {
+            stream.Close();
+        }
     }
 
     public void CreateData()
@@ -457,5 +463,6 @@ public class DataManager : MonoBehaviour {
     public void Clean()
     {
         CreateData();
+        LoadData();
     }
 }

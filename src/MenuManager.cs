@@ -185,7 +185,8 @@ public class MenuManager : MonoBehaviour {
             }
         }
 
-        if (ActiveLayer.ActiveSublayer != null) {
+        // The shown sublayer is not hidden when it is the target.
+        if (ActiveLayer.ActiveSublayer != null && TargetSublayer != ActiveLayer.ActiveSublayer) {
             StartCoroutine(TransitionAnimation(ActiveLayer.ActiveSublayer, false));
         }
         StartCoroutine(TransitionAnimation(TargetSublayer, true));
@@ -257,9 +258,9 @@ public class MenuManager : MonoBehaviour {
         if (ActiveLayer.LayerObject.name != "StoreLayer")
             LayerChange("StoreLayer");
         // Reads ActiveSublayer right after a possible LayerChange, which set it at once, so the
-        // check sees the store's sublayer.
+        // check sees the store's sublayer; forced, as that LayerChange has just locked navigation.
         if (ActiveLayer.ActiveSublayer.name != "Category")
-            SublayerChange("Category", false);
+            SublayerChange("Category", true);
         if (solarite) {
             var tabNav = FindObjectOfType<TabNavigation>();
             // The last category is taken as the tab to open when solarite is set.

@@ -86,14 +86,14 @@ public class MissionSelector : MonoBehaviour
         for (int i = 0; i < DataManager.instance.ChapterList.Length; i++)
         {
             // Stops at the first locked chapter and selects the one before it. If every chapter is
-            // unlocked the index keeps its default of 0. If the first chapter is locked it becomes
-            // -1.
+            // unlocked the last one is selected. If the first chapter is locked it becomes -1.
             if (!DataManager.instance.ChapterList[i].IsUnlocked)
             {
                 currentChapterIndex = i - 1;
                 return;
             }
         }
+        currentChapterIndex = DataManager.instance.ChapterList.Length - 1;
     }
 
     void Start()
@@ -128,9 +128,8 @@ public class MissionSelector : MonoBehaviour
 
     private void MoveToLastMission()
     {
-        // Stays -1 when every mission is unlocked. The offset then comes out negative and no
-        // scrolling is done.
-        int index = -1;
+        // The last mission when every mission is unlocked.
+        int index = DataManager.instance.ChapterList[currentChapterIndex].Missions.Length - 1;
         for (int i = 0; i < DataManager.instance.ChapterList[currentChapterIndex].Missions.Length; i++)
         {
             if (!DataManager.instance.ChapterList[currentChapterIndex].Missions[i].IsUnlocked)
@@ -140,13 +139,15 @@ public class MissionSelector : MonoBehaviour
             }
         }
 
-        // For example, with box height 100, gap 10 and index 5: 500 + 40 - 250 = 290, so the list
-        // moves up 290 units. Any result of 0 or less leaves it as it is.
+        // For example, with box height 100, gap 10 and index 5: 500 + 40 - 250 = 290, so the list's
+        // top moves 290 units up from where it was made (offsetMax 0), however often the chapter is
+        // selected. Any result of 0 or less leaves it as it is.
         var difference = index * (MissionBoxHeight) + (((index - 1) * MissionBoxDistance));
         difference -= 250;
         if (difference > 0)
         {
-            missionContainers[currentChapterIndex].GetComponent<RectTransform>().anchoredPosition += new Vector2(0f, difference);
+            RectTransform container = missionContainers[currentChapterIndex].GetComponent<RectTransform>();
+            container.anchoredPosition += new Vector2(0f, difference - container.offsetMax.y);
         }
     }
 
@@ -183,7 +184,11 @@ public class MissionSelector : MonoBehaviour
             missionContainers[lastIndex].interactable = false;
             missionContainers[lastIndex].DOFade(0f, 0.25f);
             yield return Yielders.Get(0.25f);
-            missionContainers[lastIndex].gameObject.SetActive(false);
+            // Unless that chapter was selected again meanwhile.
+            if (lastIndex != currentChapterIndex)
+            {
+                missionContainers[lastIndex].gameObject.SetActive(false);
+            }
         }
 
         missionContainers[currentChapterIndex].DOFade(1f, 0.25f);
@@ -301,6 +306,7 @@ public class MissionSelector : MonoBehaviour
                     else
                     {
                         MissionBoxPrefab.RewardIcon.sprite = FirstClearIcon;
+                        MissionBoxPrefab.RewardIcon.color = Color.white;
                         MissionBoxPrefab.RewardIcon.GetComponent<ColorSequencer>().enabled = false;
 
                         MissionBoxPrefab.RewardCounter.text = mission.FirstClearReward.ToString("n", IntFormatter.SpaceSeparator());

@@ -131,6 +131,8 @@ public class PUSelector : MonoBehaviour
                 spawnedBoxes[index].PUBoxComp.AnimateSelection(false);
             }
         }
+        // The confirm button follows the slots filled here, not the last opening.
+        VerifySelection();
     }
 
     #endregion

@@ -54,6 +54,8 @@ public class ShipSelectorBox : MonoBehaviour
 
     void BoxAnimationSelect()
     {
+        // A deselect still waiting to hide the layer is stopped.
+        StopAllCoroutines();
         SelectedLayer.gameObject.SetActive(true);
         SelectedLayer.DOFade(1, 0.4f);
     }

@@ -42,7 +42,7 @@ public class WeaponShopContentManager : MonoBehaviour
 			newWeaponContent.transform.SetParent(transform);
 			onCreate.anchoredPosition				= new Vector2(-50f, onCreate.anchoredPosition.y);
 			onCreate.offsetMax						= new Vector2(onCreate.offsetMax.x, 0);
-			onCreate.offsetMin						= new Vector2(onCreate.offsetMax.x, 0);
+			onCreate.offsetMin						= new Vector2(onCreate.offsetMin.x, 0);
 			onCreate.pivot							= new Vector2(pivotX, onCreate.pivot.y);
 			pivotX									-= 1.2f; //Weapon Pivot, for some reason im making this hardcoded.
 

@@ -232,6 +232,7 @@ public class LevelTests : EngineTest
         Assert.Equal(2, InputManager.instance.ControlMode);
         Host.Wait(0.5f);
         Assert.NotNull(Line("HUD/PauseWindow/ControlSetting/MoveableInfo/Note"));
+        Assert.Null(Line("HUD/PauseWindow/ControlSetting/DynamicInfo/Note"));
         Host.Slider("JoystickSizeSlider", 200);
         Assert.Equal(new Vector2(200, 200), InputManager.instance.MoveJoystick.GetComponent<RectTransform>().sizeDelta);
         Host.Toggle("AutoAimToggle", true);

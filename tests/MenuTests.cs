@@ -37,6 +37,8 @@ public class MenuTests : EngineTest
         string shown = Host.Show();
         Assert.DoesNotContain("Canvas/MainMenu/", shown);
         Assert.Contains("Canvas/PlayLayer/Sublayers/MissionSelect/", shown);
+        Click("MissionsTab");
+        Assert.Contains("Canvas/PlayLayer/Sublayers/MissionSelect/", Host.Show());
         Click("SurvivalTab");
         Assert.DoesNotContain("Sublayers/MissionSelect/", Host.Show());
         Escape();
@@ -102,6 +104,20 @@ public class MenuTests : EngineTest
 
         Click("MissionBox(Clone)#1");
         Assert.Contains("MissionPreview/FirstClearRewardEarned: EARNED", Host.Show());
+
+        // With missions 1 to 5 open the list's top is moved up to the fifth (4 * 100 + 3 * 10 - 250), once however
+        // often the chapter is selected.
+        for (int m = 1; m < 4; m++)
+        {
+            DataManager.instance.ActiveSaveData.UnlockNextMission(0, m);
+        }
+        DataManager.instance.SaveData();
+        Launch(dir);
+        Click("PlayButton");
+        RectTransform list = Host.Find<CanvasGroup>("MissionContainer 0").GetComponent<RectTransform>();
+        Assert.Equal(180, list.offsetMax.y);
+        Click("ChapterBox(Clone)#1");
+        Assert.Equal(180, list.offsetMax.y);
     }
 
     private static void AssertBox(int number, bool locked, string label, string reward)
@@ -189,6 +205,13 @@ public class MenuTests : EngineTest
         Assert.False(selector.ConfirmButton.interactable);
         selector.OnBoxTapped(0);
         Assert.Equal(new[] { 0, 2 }, selector.currentSelectedIndex);
+        Assert.True(selector.ConfirmButton.interactable);
+
+        // Closed unconfirmed with a slot freed, it opens again on the saved two, ready to confirm.
+        selector.OnBoxTapped(0);
+        Escape();
+        Click("ChangeRestorationButton");
+        Assert.Equal(new[] { 0, 1 }, selector.currentSelectedIndex);
         Assert.True(selector.ConfirmButton.interactable);
     }
 

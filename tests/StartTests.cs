@@ -47,6 +47,13 @@ public class StartTests : EngineTest
         Assert.Equal(2, DataManager.instance.ActiveSettings.ControlMode);
         Assert.Equal(3, DataManager.instance.ActiveSaveData.Weapons.Count);
         Assert.Equal(1, DataManager.instance.GetShipData("RedFalcon").CurrentLevel);
+
+        // Clean starts the save over, and a later save keeps it so.
+        DataManager.instance.Clean();
+        DataManager.instance.SaveData();
+        Host.Start(dir);
+        Host.Wait(3);
+        Assert.Equal(0, DataManager.instance.ActiveSaveData.Solarites);
     }
 
     [Fact]

@@ -163,6 +163,16 @@ public class StoreTests : EngineTest
         Click("MoreButton");
         Assert.Equal("StoreLayer", MenuManager.instance.ActiveLayer.LayerObject.name);
         Assert.Contains("SolariteContents/Solarite5000/Label", Host.Show());
+
+        // The power-up selector's shop button opens the store's categories, also when the store was left on a preview.
+        Click("ShipTab");
+        Click("InfoButton#1");
+        Click("PlayButton");
+        Click("SurvivalTab");
+        Click("ChangeDevastationButton");
+        Click("ShopButton");
+        Assert.Equal("Category", MenuManager.instance.ActiveLayer.ActiveSublayer.name);
+        Assert.Contains("Category/Tabs/ShipTab", Host.Show());
     }
 
     [Fact]
@@ -189,6 +199,12 @@ public class StoreTests : EngineTest
         Assert.Equal(("2500", true), (Cost("TimeWarp"), Buyable("TimeWarp")));
         Assert.Equal(("LOCKED", false), (Cost("DecoyDrone"), Buyable("DecoyDrone")));
         Assert.Same(DataManager.instance.GetDevastationData("TimeWarp"), DataManager.instance.GetAffordableDevastatorData());
+
+        // Boxes and weapon cards keep their prefab's width (100), and the panel fits its boxes 250 apart.
+        Assert.All(boxes, b => Assert.Equal(100, b.GetComponent<RectTransform>().sizeDelta.x));
+        Assert.Equal(boxes.Length * 250 - 150, Host.Find<ContentManager>("DevastationContents").GetComponent<RectTransform>().sizeDelta.x);
+        Click("WeaponTab");
+        Assert.All(UnityEngine.Object.FindObjectsOfType<WeaponShopContent>(), c => Assert.Equal(100, c.GetComponent<RectTransform>().sizeDelta.x));
     }
 
     [Fact]

@@ -279,7 +279,7 @@ public class LevelTests : EngineTest
     public void HpBarPulsesRedBelowAFifthAndTurnsWhiteWhenHealedAboveIt()
     {
         Play(0, 0);
-        // Each change below a fifth starts another red pulse, from the colour the last one left.
+        // Each change below a fifth restarts the red pulse from the colour the last one was rewound to.
         Hit(850);
         Host.Wait(0.3f);
         Hit(50);

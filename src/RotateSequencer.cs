@@ -40,9 +40,9 @@ public class RotateSequencer : MonoBehaviour
     {
         while (true)
         {
-            // Accelerates until the speed reaches Speed, then reverses Accel, which swings the
-            // rotation back and forth between about plus and minus Speed.
-            while (Mathf.Abs(deltaAngle) < Speed)
+            // Accelerates until the speed passes Speed (not while time stands still), then reverses
+            // Accel, which swings the rotation back and forth between about plus and minus Speed.
+            while (Mathf.Abs(deltaAngle) <= Speed)
             {
                 deltaAngle += Time.deltaTime * Accel;
                 yield return null;

@@ -4,6 +4,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -260,6 +262,18 @@ public class LevelTests : EngineTest
         Host.Click("YesButton");
         Host.Wait(0.5f);
         Assert.Equal("level_1_2", Engine.ActiveSceneName);
+        Assert.Equal(1, Time.timeScale);
+
+        // A pause on the frame where the dust's turn passes its top speed opens the window, and frames go on.
+        RotateSequencer dust = GameObject.Find("SpaceDust").GetComponent<RotateSequencer>();
+        FieldInfo deltaAngle = typeof(RotateSequencer).GetField("deltaAngle", BindingFlags.NonPublic | BindingFlags.Instance);
+        while (Mathf.Abs((float)deltaAngle.GetValue(dust) + Time.deltaTime * dust.Accel) < dust.Speed)
+        {
+            Engine.Step();
+        }
+        Assert.True(Task.Run(() => { Host.Key(KeyCode.Escape); Host.Wait(1); }).Wait(10000), "the pause hangs");
+        Assert.Equal("1 - 2 :: Scouts", Line("HUD/PauseWindow/WaveTitle"));
+        Host.Key(KeyCode.Escape);
         Assert.Equal(1, Time.timeScale);
         Host.Click("PauseButton");
         Host.Click("MainMenuButton");

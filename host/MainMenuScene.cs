@@ -20,9 +20,9 @@ public static class MainMenuScene
             survivalRow = SurvivalRowPrefab();
         }
 
-        var camera = Build.Object("Main Camera", null, "MainCamera");
-        camera.transform.position = new Vector3(0, 0, -10);
-        camera.With<Camera>();
+        var cameraObject = Build.Object("Main Camera", null, "MainCamera");
+        cameraObject.transform.position = new Vector3(0, 0, -10);
+        cameraObject.With<Camera>();
 
         GameObject canvas = Build.UI("Canvas");
         canvas.With<Canvas>();

@@ -1,6 +1,6 @@
 // The power-ups: the item spawned for every devastation and restoration, the pickup (Pickup, for
 // PowerUpManager.PUPrefab), the three cache enemies WaveManager spawns every 5 s, and the effect a removed enemy
-// bullet leaves (BulletRemover, for PowerUpManager.BulletRemovePrefab).
+// bullet leaves (for PowerUpManager.BulletRemovePrefab).
 // Items: PlasmaBurst (splash damage with fall-off, clears enemy bullets), PulseSpiral (a spiral of player
 // pulses), TimeWarp (slows time, the ship less), DecoyDrone (draws the enemies' aim and zaps them with chain
 // sparks); Heal (a quarter of the hull at once), Regenerate (40% over 8 s behind a shield), Lifesteal (hits on
@@ -18,7 +18,7 @@ public static class PowerUps
     public static GameObject WeaponCache { get; private set; }
     public static GameObject DevastationCache { get; private set; }
     public static GameObject RestorationCache { get; private set; }
-    public static GameObject BulletRemover { get; private set; }
+    public static GameObject BulletRemovePrefab { get; private set; }
 
     private static readonly Color WeaponsColor = new Color(1f, 0.85f, 0.2f, 1f);
     private static readonly Color DevastationsColor = new Color(1f, 0.3f, 0.25f, 1f);
@@ -30,7 +30,7 @@ public static class PowerUps
         using (Engine.Prefabs())
         {
             Pickup = MakePickup();
-            BulletRemover = MakeBulletGain();
+            BulletRemovePrefab = MakeBulletGain();
             WeaponCache = Cache("WeaponCache", PowerUpType.Weapon, WeaponsColor);
             DevastationCache = Cache("DevastationCache", PowerUpType.Devastation, DevastationsColor);
             RestorationCache = Cache("RestorationCache", PowerUpType.Restoration, RestorationsColor);
@@ -64,7 +64,7 @@ public static class PowerUps
         manager.WeaponCache = WeaponCache;
         manager.DevastationCache = DevastationCache;
         manager.RestorationCache = RestorationCache;
-        manager.BulletRemovePrefab = BulletRemover;
+        manager.BulletRemovePrefab = BulletRemovePrefab;
         manager.WeaponsColor = WeaponsColor;
         manager.DevastationsColor = DevastationsColor;
         manager.RestorationsColor = RestorationsColor;

@@ -4,10 +4,10 @@ using UnityEngine;
 public class CanvasFix : MonoBehaviour {
 
     public void OnLevelWasLoaded() {
-        StartCoroutine(Asd());
+        StartCoroutine(ActivateNextFrame());
     }
 
-    IEnumerator Asd() {
+    IEnumerator ActivateNextFrame() {
         yield return null;
         Debug.Log("ASASA");
         gameObject.SetActive(true);

@@ -126,16 +126,16 @@ public class ChainAttack : MonoBehaviour
 		{
 			return;
 		}
-		GameObject gameObject = ObjectManager.instance.RespawnObject(prefab, base.transform.position, Quaternion.Euler(base.transform.eulerAngles + new Vector3(0f, 0f, 30f)));
-		ParticleSystem component = gameObject.GetComponent<ParticleSystem>();
-		if (component != null)
+		GameObject hitObject = ObjectManager.instance.RespawnObject(prefab, base.transform.position, Quaternion.Euler(base.transform.eulerAngles + new Vector3(0f, 0f, 30f)));
+		ParticleSystem hitParticles = hitObject.GetComponent<ParticleSystem>();
+		if (hitParticles != null)
 		{
-			component.startRotation = ChainAttack.DegreeToRad * -(base.transform.eulerAngles.z + 90f);
+			hitParticles.startRotation = ChainAttack.DegreeToRad * -(base.transform.eulerAngles.z + 90f);
 		}
 		// A zero alpha means no override.
 		if (this.HitColorOverride.a > 0f)
 		{
-			ColorOverrider colorOverrider = gameObject.GetComponent<ColorOverrider>();
+			ColorOverrider colorOverrider = hitObject.GetComponent<ColorOverrider>();
 			if (colorOverrider != null)
 			{
 				colorOverrider.OverrideColor(this.HitColorOverride);
@@ -145,21 +145,21 @@ public class ChainAttack : MonoBehaviour
 
 	private GameObject GetTargetEnemy(bool init = false)
 	{
-		GameObject[] array = GameObject.FindGameObjectsWithTag("Enemy");
+		GameObject[] enemies = GameObject.FindGameObjectsWithTag("Enemy");
 		GameObject result = null;
 		float closestDistanceSqr = float.PositiveInfinity;
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < enemies.Length; i++)
 		{
 			// On the first pick the last-hit filter and the range limit are both skipped, so the
 			// nearest tagged enemy at any distance is chosen.
-			if (init || this.IsEnemyAllowed(array[i]))
+			if (init || this.IsEnemyAllowed(enemies[i]))
 			{
 				// Distance is measured in the XY plane only, because the cast to Vector2 drops Z.
-				float sqrMagnitude = ((Vector2)(array[i].transform.position - base.transform.position)).sqrMagnitude;
+				float sqrMagnitude = ((Vector2)(enemies[i].transform.position - base.transform.position)).sqrMagnitude;
 				if (sqrMagnitude < closestDistanceSqr && (init || sqrMagnitude < this.MaximumRangeSqr))
 				{
 					closestDistanceSqr = sqrMagnitude;
-					result = array[i];
+					result = enemies[i];
 				}
 			}
 		}

@@ -16,12 +16,12 @@ public class Chapter{
 
 	public int TotalScore{
 		get{
-			int TotalScore = 0;
+			int total = 0;
 			for (int i = 0; i < Missions.Length; i++){
 				// Sum of every mission's best score; an empty array gives 0.
-				TotalScore += Missions[i].HighScore;
+				total += Missions[i].HighScore;
 			}
-			return TotalScore;
+			return total;
 		}
 	}
 

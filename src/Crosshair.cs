@@ -48,10 +48,10 @@ public class Crosshair : MonoBehaviour {
 			
 			if(InputManager.instance.UseTouch){
 				
-				Vector2 ViewPortPos = Camera.main.WorldToScreenPoint(WaveManager.instance.Player.transform.position);
+				Vector2 ScreenPos = Camera.main.WorldToScreenPoint(WaveManager.instance.Player.transform.position);
 				// Screen position is converted to canvas-centred coordinates by subtracting half
 				// the screen size.
-				RectComp.anchoredPosition = ViewPortPos - new Vector2(Screen.width, Screen.height) /2 + LastDirection * Distance;
+				RectComp.anchoredPosition = ScreenPos - new Vector2(Screen.width, Screen.height) /2 + LastDirection * Distance;
 				
 				return;
 			}

@@ -172,19 +172,19 @@ public class EnemyActions : MonoBehaviour
     }
 
     /// <summary>
-    /// The clip named String must exist on the Animation component, or the indexer returns null and
+    /// The clip named clipName must exist on the Animation component, or the indexer returns null and
     /// the speed assignment throws.
     /// </summary>
-    void PlayAnimation(string String, float Speed, bool StartFromEnd)
+    void PlayAnimation(string clipName, float Speed, bool StartFromEnd)
     {
         //Keep track first played animation
         if (string.IsNullOrEmpty(firstPlayed))
         {
-            firstPlayed = String;
+            firstPlayed = clipName;
         }
 
         //Set speed and check if start from end then set time to clip length
-        CurrentPlaying = AnimComp[String];
+        CurrentPlaying = AnimComp[clipName];
         // Speed is multiplied by ThinkSpeed so animations slow and speed up with the enemy's
         // thinking rate.
         CurrentPlaying.speed = Speed * MainComponent.ThinkSpeed;
@@ -192,7 +192,7 @@ public class EnemyActions : MonoBehaviour
         // end.
         if (StartFromEnd)
             CurrentPlaying.time = CurrentPlaying.length;
-        AnimComp.Play(String);
+        AnimComp.Play(clipName);
     }
 
     /// <summary>

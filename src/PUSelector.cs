@@ -39,19 +39,19 @@ public class PUSelector : MonoBehaviour
 
         RectTransform tempRT = null;
         //Holds the item data of the chosen type
-        ItemData[] cloneData = null;
+        ItemData[] itemList = null;
 
         switch (typeIndex)
         {
             case 0:
-                cloneData = DataManager.instance.DevastationsList;
+                itemList = DataManager.instance.DevastationsList;
                 HeaderBackground.color = DefinedColors.DevastationDark;
                 HeaderText.color = DefinedColors.DevastationDefault;
                 HeaderText.text = "PICK 2 DEVASTATION POWERUPS";
                 break;
 
             case 1:
-                cloneData = DataManager.instance.RestorationsList;
+                itemList = DataManager.instance.RestorationsList;
                 HeaderBackground.color = DefinedColors.RestorationDark;
                 HeaderText.color = DefinedColors.RestorationDefault;
                 HeaderText.text = "PICK 2 RESTORATION POWERUPS";
@@ -67,15 +67,15 @@ public class PUSelector : MonoBehaviour
 
         //Spawns all boxes initially. Boxes that are not unlocked, will not spawn initially
 
-        for (int PUIndex = 0; PUIndex < cloneData.Length; PUIndex++)
+        for (int PUIndex = 0; PUIndex < itemList.Length; PUIndex++)
         {
-            if (cloneData[PUIndex].IsUnlocked)
+            if (itemList[PUIndex].IsUnlocked)
             {
                 spawnedBoxes.Add(new SpawnedBoxes());
 
                 //Instantiate prefab at runtime, assigns the data of the item at the time, and assigns index accordingly
                 spawnedBoxes[selectionIndex].Object = Instantiate(PUBoxPrefab, transform.position, transform.rotation);
-                spawnedBoxes[selectionIndex].PUData = cloneData[PUIndex];
+                spawnedBoxes[selectionIndex].PUData = itemList[PUIndex];
                 tempRT = spawnedBoxes[selectionIndex].Object.GetComponent<RectTransform>();
 
                 //Sets boxes to a rect transform

@@ -60,9 +60,9 @@ public class PlayerShipMovement : MonoBehaviour
 			GetComponent<Rigidbody2D>().velocity = Vector2.Lerp(GetComponent<Rigidbody2D>().velocity, Vector2.zero, Time.deltaTime / Time.timeScale * 10f);
 		}
 
-		Vector2 ViewportPosition = Camera.main.WorldToScreenPoint(WaveManager.instance.Player.transform.position);
+		Vector2 ScreenPosition = Camera.main.WorldToScreenPoint(WaveManager.instance.Player.transform.position);
 		// Moves the indicator to the ship's screen position, measured from the screen centre.
-		MovementIndicator.anchoredPosition = ViewportPosition - new Vector2(Screen.width, Screen.height) / 2;
+		MovementIndicator.anchoredPosition = ScreenPosition - new Vector2(Screen.width, Screen.height) / 2;
 		MovementIndicator.eulerAngles = new Vector3(0f, 0f, Mathf.LerpAngle(MovementIndicator.eulerAngles.z, MoveAngle - 90f, Time.deltaTime * 10f));
 	}
 }

@@ -107,8 +107,8 @@ public class PowerUpManager : MonoBehaviour
     {
         // Range with int bounds excludes the maximum, so each of the three caches is picked with
         // equal chance.
-        int Random = UnityEngine.Random.Range(0, 3);
-        switch (Random)
+        int cacheIndex = UnityEngine.Random.Range(0, 3);
+        switch (cacheIndex)
         {
             case 0:
                 return WeaponCache;

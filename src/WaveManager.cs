@@ -236,9 +236,9 @@ public class WaveManager : MonoBehaviour {
             SpawnReserve -= groupValue;
         for (int i = 0; i < enemyGroup.Length; i++)
         {
-            GameObject Enemy = enemyGroup[i].gameObject;
-            GameObject SpawnedEnemy = ObjectManager.instance.RespawnObject(Enemy, SpawnPos, Quaternion.identity);
-            SpawnedEnemy.name = Enemy.name;
+            GameObject enemyPrefab = enemyGroup[i].gameObject;
+            GameObject SpawnedEnemy = ObjectManager.instance.RespawnObject(enemyPrefab, SpawnPos, Quaternion.identity);
+            SpawnedEnemy.name = enemyPrefab.name;
             SpawnedEnemy.transform.SetParent(EnemyFolder);
             EnemyManager.instance.AddActiveEnemy(SpawnedEnemy);
             yield return Yielders.Get(0.2f);

@@ -38,12 +38,12 @@ public class WeaponShopContentManager : MonoBehaviour
 		for(int i=0; i < WeaponContents.Length; i++)
 		{
 			GameObject newWeaponContent 			= (GameObject)Instantiate(WeaponContentPrefab, transform.position, Quaternion.identity);
-			RectTransform onCreate					= newWeaponContent.GetComponent<RectTransform>();
+			RectTransform cardRect					= newWeaponContent.GetComponent<RectTransform>();
 			newWeaponContent.transform.SetParent(transform);
-			onCreate.anchoredPosition				= new Vector2(-50f, onCreate.anchoredPosition.y);
-			onCreate.offsetMax						= new Vector2(onCreate.offsetMax.x, 0);
-			onCreate.offsetMin						= new Vector2(onCreate.offsetMin.x, 0);
-			onCreate.pivot							= new Vector2(pivotX, onCreate.pivot.y);
+			cardRect.anchoredPosition				= new Vector2(-50f, cardRect.anchoredPosition.y);
+			cardRect.offsetMax						= new Vector2(cardRect.offsetMax.x, 0);
+			cardRect.offsetMin						= new Vector2(cardRect.offsetMin.x, 0);
+			cardRect.pivot							= new Vector2(pivotX, cardRect.pivot.y);
 			pivotX									-= 1.2f; //Weapon Pivot, for some reason im making this hardcoded.
 
 
@@ -52,8 +52,8 @@ public class WeaponShopContentManager : MonoBehaviour
 			WeaponShopComponents[i].WeaponContentUpdate();
 		}
 		
-		RectTransform onContentManager				= this.GetComponent<RectTransform>();
-		onContentManager.sizeDelta					= new Vector2(GetContentSize(), onContentManager.sizeDelta.y);
+		RectTransform managerRect					= this.GetComponent<RectTransform>();
+		managerRect.sizeDelta						= new Vector2(GetContentSize(), managerRect.sizeDelta.y);
 	}
 	
 	private float GetContentSize()

@@ -4,13 +4,13 @@ public class newew : MonoBehaviour
 {
 	void FixedUpdate ()
 	{
-        Rigidbody2D dy = GetComponent<Rigidbody2D>();
+        Rigidbody2D body = GetComponent<Rigidbody2D>();
         // Lerp from 0 with t 0.8 scales input to 80%, so full axis input gives speed 8.
-        dy.velocity = new Vector2(Mathf.Lerp(0, Input.GetAxis("Horizontal") * 10, 0.8f), Mathf.Lerp(0, Input.GetAxis("Vertical") * 10, 0.8f));
+        body.velocity = new Vector2(Mathf.Lerp(0, Input.GetAxis("Horizontal") * 10, 0.8f), Mathf.Lerp(0, Input.GetAxis("Vertical") * 10, 0.8f));
         // With no input the ship keeps its heading.
-        if (dy.velocity != Vector2.zero)
+        if (body.velocity != Vector2.zero)
         {
-            transform.rotation = Quaternion.Euler(new Vector3(0,0, Mathf.Atan2(dy.velocity.y, dy.velocity.x)*Mathf.Rad2Deg));
+            transform.rotation = Quaternion.Euler(new Vector3(0,0, Mathf.Atan2(body.velocity.y, body.velocity.x)*Mathf.Rad2Deg));
         }
     }
 }

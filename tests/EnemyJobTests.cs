@@ -221,7 +221,7 @@ public class EnemyJobTests : EngineTest
         // 200 at the centre, down to 40% at 12 units: 200 - d/12 * 200 * 0.6; nothing beyond 12.
         Assert.Equal(new[] { 400, 460, 490, 600 }, targets.Select(Health));
         Assert.False(bullet.activeSelf);
-        Assert.True(ObjectManager.instance.IsObjectPooled(PowerUps.BulletRemover));
+        Assert.True(ObjectManager.instance.IsObjectPooled(PowerUps.BulletRemovePrefab));
     }
 
     [Fact]

@@ -10,7 +10,7 @@ namespace UnityEngine
     public static class Engine
     {
         // One frame is this much real time, run as fast as possible.
-        internal const float FrameTime = 1f / 60f;
+        internal const float FrameDuration = 1f / 60f;
 
         private static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         internal static readonly Dictionary<string, Object> resources = new Dictionary<string, Object>();
@@ -126,7 +126,7 @@ namespace UnityEngine
         // Runs frames for that many seconds of real time (60 a second), stopping early once Application.Quit was called.
         public static void Run(float seconds)
         {
-            int frames = (int)Math.Ceiling(seconds / FrameTime - 1e-4);
+            int frames = (int)Math.Ceiling(seconds / FrameDuration - 1e-4);
             for (int i = 0; i < frames && !QuitRequested; i++)
             {
                 Step();

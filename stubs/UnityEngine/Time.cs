@@ -55,10 +55,10 @@ namespace UnityEngine
         internal static void BeginFrame()
         {
             frames++;
-            unscaledDelta = Engine.FrameTime;
+            unscaledDelta = Engine.FrameDuration;
             frameDelta = unscaledDelta * scale;
             frameTime += frameDelta;
-            realTime += Engine.FrameTime;
+            realTime += Engine.FrameDuration;
         }
 
         // True while another fixed step fits in the scaled time elapsed; then time is the step's.

@@ -85,14 +85,13 @@ public static class MenuStore
         StoreTabToggle[] toggles = tabObjects.Select(t => t.GetComponent<StoreTabToggle>()).ToArray();
         foreach (GameObject tab in tabObjects)
         {
-            GameObject pressed = tab;
             tab.GetComponent<Button>().onClick.AddListener(() =>
             {
-                navigation.OnTabPressed(pressed);
+                navigation.OnTabPressed(tab);
                 navigation.ResetScroll();
                 foreach (StoreTabToggle toggle in toggles)
                 {
-                    toggle.Toggle(toggle.gameObject == pressed);
+                    toggle.Toggle(toggle.gameObject == tab);
                 }
             });
         }

@@ -73,7 +73,7 @@ public class ChainAttack : MonoBehaviour
 		// Compared against squared distance, so this is one frame's step squared: at speed 10 and
 		// 0.02 s per frame, 0.2 units, giving 0.04.
 		float MinimumDistance = this.MoveSpeed * Time.deltaTime * Time.deltaTime * this.MoveSpeed;
-		Vector3 DeltaVector = targetTransform.transform.position - base.transform.position;
+		Vector3 DeltaVector = targetTransform.position - base.transform.position;
 		while (DeltaVector.sqrMagnitude > MinimumDistance)
 		{
 			if (targetTransform.gameObject.activeSelf)
@@ -82,7 +82,7 @@ public class ChainAttack : MonoBehaviour
 				// 57.29578 converts radians to degrees; subtracting 90 makes the sprite's up axis
 				// face the target.
 				base.transform.rotation = Quaternion.Euler(new Vector3(0f, 0f, Mathf.Atan2(DeltaVector.y, DeltaVector.x) * 57.29578f - 90f));
-				DeltaVector = targetTransform.transform.position - base.transform.position;
+				DeltaVector = targetTransform.position - base.transform.position;
 				yield return null;
 			}
 			else

@@ -33,7 +33,7 @@ public class ContentManager : MonoBehaviour {
 
 		float x = 0f;
 		for(int i = 0; i < ShipContents.Length; i++){
-			GameObject NewContentBox = Instantiate(ContentBoxPrefab, transform.position, Quaternion.identity) as GameObject;
+			GameObject NewContentBox = Instantiate(ContentBoxPrefab, transform.position, Quaternion.identity);
 			RectTransform NewRect = NewContentBox.GetComponent<RectTransform>();
 
 			NewContentBox.transform.SetParent(transform);
@@ -62,8 +62,7 @@ public class ContentManager : MonoBehaviour {
 	/// that is 696 + 36 = 732.
 	/// </summary>
 	float GetContentSize(float x){
-		float size = ShipContents.Length * x + (ShipContents.Length - 1) * (250 - x);
-		return size;
+		return ShipContents.Length * x + (ShipContents.Length - 1) * (250 - x);
 	}
 
 	public void UpdateShipShopContents(){

@@ -265,12 +265,12 @@ public class EnemyMovement : MonoBehaviour
             if (ActiveState.MovementReferenceMode == 0)
             {
                 //Get a movement point that is relative to the player
-                MovePoint = (Vector3)WaveManager.instance.PlayerTarget.transform.position - transform.position;
+                MovePoint = WaveManager.instance.PlayerTarget.transform.position - transform.position;
             }
             else if (ActiveState.MovementReferenceMode == 1)
             {
                 //Get a movement point relative to a target
-                MovePoint = (Vector3)ActiveState.MovementReference.position - transform.position;
+                MovePoint = ActiveState.MovementReference.position - transform.position;
             }
             else
             {

@@ -72,7 +72,7 @@ public class ObjectManager : MonoBehaviour {
         }
         else if (tempPoolData.Pool.Count == 0)
         {
-            GameObject obj = Instantiate(tempPoolData.Prefab, Position, Rotation) as GameObject;
+            GameObject obj = Instantiate(tempPoolData.Prefab, Position, Rotation);
             obj.name = tempPoolData.Folder.name;
             obj.transform.SetParent(tempPoolData.Folder.transform);
             tempPoolData.Quantity++;
@@ -212,7 +212,7 @@ public class ObjectManager : MonoBehaviour {
             bool isActive = Prefab.activeSelf;
             Prefab.SetActive(false);
 
-            GameObject obj = Instantiate(Prefab, Vector3.zero, Quaternion.identity) as GameObject;
+            GameObject obj = Instantiate(Prefab, Vector3.zero, Quaternion.identity);
             obj.name = Folder.name;
             obj.transform.SetParent(Folder.transform);
             Pool.Push(obj);

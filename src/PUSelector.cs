@@ -59,11 +59,10 @@ public class PUSelector : MonoBehaviour
         }
 
         //Removes all listeners from the confirm button upon spawn of new dialog
-        int tempIndex = typeIndex;
         // Cleared each time so a previous opening's listener does not confirm the wrong type as
         // well.
         ConfirmButton.onClick.RemoveAllListeners();
-        ConfirmButton.onClick.AddListener(() => { ConfirmSelection(tempIndex); });
+        ConfirmButton.onClick.AddListener(() => { ConfirmSelection(typeIndex); });
 
         //Spawns all boxes initially. Boxes that are not unlocked, will not spawn initially
 

@@ -16,7 +16,7 @@ public class PlayerHPBar : MonoBehaviour
 		PlayerComponent = WaveManager.instance.Player.GetComponent<PlayerShip>();
 		MaxHealth = PlayerComponent.MaxHealth;
 		// Bar width grows with max health: 50 HP gives 380, 350 HP gives 800.
-		transform.parent.GetComponent<RectTransform>().sizeDelta = new Vector2(380f + ((((float)MaxHealth) - 50f) / 300f) * 420f, transform.parent.GetComponent<RectTransform>().sizeDelta.y);
+		transform.parent.GetComponent<RectTransform>().sizeDelta = new Vector2(380f + ((MaxHealth - 50f) / 300f) * 420f, transform.parent.GetComponent<RectTransform>().sizeDelta.y);
 		TextComponent.text = string.Format("{0} / {1}", MaxHealth, MaxHealth);
 	}
 

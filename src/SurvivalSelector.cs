@@ -50,7 +50,7 @@ public class SurvivalSelector : MonoBehaviour
 
         // Height is i*ListBoxHeight plus i+1 gaps, one more gap than entries, matching the layout
         // above.
-        Container.GetComponent<RectTransform>().sizeDelta = new Vector2(Container.GetComponent<RectTransform>().sizeDelta.x, i * ListBoxHeight + (i + 1) * ListBoxDistance);
+        Container.sizeDelta = new Vector2(Container.sizeDelta.x, i * ListBoxHeight + (i + 1) * ListBoxDistance);
         // Moves the container down 1000 units after sizing.
         Container.anchoredPosition -= new Vector2(0, 1000);
     }

@@ -30,7 +30,7 @@ public class ThrustAnimator : MonoBehaviour
         MoveComp = GetComponent<PlayerShipMovement>();
 
         // Squared so it compares directly with sqrMagnitude, avoiding a square root.
-        MaxVelocity = Mathf.Pow((float)GetComponent<PlayerShip>().Speed, 2);
+        MaxVelocity = Mathf.Pow(GetComponent<PlayerShip>().Speed, 2);
 
         for (int i = 0; i < ThrustScalers.Length; i++)
         {

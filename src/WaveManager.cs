@@ -96,7 +96,7 @@ public class WaveManager : MonoBehaviour {
         if (Player == null)
         {
             var data = DataManager.instance.GetShipData(DataManager.instance.ActiveSaveData.ActiveShip);
-            Player = Instantiate(data.GetGameObject(-1), transform.position, transform.rotation) as GameObject;
+            Player = Instantiate(data.GetGameObject(-1), transform.position, transform.rotation);
             PlayerShipComponent = Player.GetComponent<PlayerShip>();
             GameManager.instance.Player = PlayerShipComponent;
             GameManager.instance.Crosshair = FindObjectOfType<Crosshair>();
@@ -153,16 +153,14 @@ public class WaveManager : MonoBehaviour {
         }
         if (IsSurvival)
         {
-            var data = Database.WaveDataList[0];
-            CurrentData = data;
+            CurrentData = Database.WaveDataList[0];
             // Survival reuses the first wave entry and grows the budget each wave: StartReserve
             // 10, Growth 5 gives 15 at wave 1 and 20 at wave 2.
             SpawnReserve = CurrentData.RandomSpawns.StartReserve + (CurrentData.RandomSpawns.Growth * CurrentWave);
         }
         else if (!IsSurvival)
         {
-            var data = Database.WaveDataList[CurrentWave - 1];
-            CurrentData = data;
+            CurrentData = Database.WaveDataList[CurrentWave - 1];
             // Scripted waves spend no reserve; their length comes only from the queued groups.
             SpawnReserve = 0;
         }

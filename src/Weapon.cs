@@ -173,8 +173,7 @@ public class Weapon : MonoBehaviour
 		if (!InputManager.instance.UseTouch)
 		{
 			var mouseWorldPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-			float angle = Mathf.Atan2(mouseWorldPos.y - transform.position.y, mouseWorldPos.x - transform.position.x) * Mathf.Rad2Deg - 90f;
-			Angle = angle;
+			Angle = Mathf.Atan2(mouseWorldPos.y - transform.position.y, mouseWorldPos.x - transform.position.x) * Mathf.Rad2Deg - 90f;
 			WaveManager.instance.Player.transform.eulerAngles = new Vector3(0f, 0f, Angle);
 		}
 	}

@@ -31,9 +31,7 @@ public class WeaponIndicator : MonoBehaviour
 		Angle += 90;
 		Angle *= Mathf.Deg2Rad;
 	
-		Vector3 position = WaveManager.instance.Player.transform.position 
+		this.transform.position = WaveManager.instance.Player.transform.position 
 		+ new Vector3(Mathf.Cos(Angle) * Distance, Mathf.Sin(Angle) * Distance);
-		
-		this.transform.position = position;
 	}
 }

@@ -37,7 +37,7 @@ public class WeaponShopContentManager : MonoBehaviour
 		WeaponShopComponents = new WeaponShopContent[WeaponContents.Length];
 		for(int i=0; i < WeaponContents.Length; i++)
 		{
-			GameObject newWeaponContent 			= (GameObject)Instantiate(WeaponContentPrefab, transform.position, Quaternion.identity);
+			GameObject newWeaponContent 			= Instantiate(WeaponContentPrefab, transform.position, Quaternion.identity);
 			RectTransform cardRect					= newWeaponContent.GetComponent<RectTransform>();
 			newWeaponContent.transform.SetParent(transform);
 			cardRect.anchoredPosition				= new Vector2(-50f, cardRect.anchoredPosition.y);

@@ -50,7 +50,7 @@ public class ChainAttack : MonoBehaviour
 						ParticleSystem EnemyShield = enemyComponent.GetComponent<ParticleSystem>();
 						if (EnemyShield)
 						{
-							EnemyShield.startRotation = ChainAttack.DegreeToRad * -base.transform.eulerAngles.z;
+							EnemyShield.startRotation = Mathf.Deg2Rad * -base.transform.eulerAngles.z;
 						}
 						enemyComponent.Damage(this.Damage, false, false);
 						this.AudioComp.Play();
@@ -79,9 +79,8 @@ public class ChainAttack : MonoBehaviour
 			if (targetTransform.gameObject.activeSelf)
 			{
 				base.transform.position += DeltaVector.normalized * this.MoveSpeed * Time.deltaTime;
-				// 57.29578 converts radians to degrees; subtracting 90 makes the sprite's up axis
-				// face the target.
-				base.transform.rotation = Quaternion.Euler(new Vector3(0f, 0f, Mathf.Atan2(DeltaVector.y, DeltaVector.x) * 57.29578f - 90f));
+				// Subtracting 90 makes the sprite's up axis face the target.
+				base.transform.rotation = Quaternion.Euler(new Vector3(0f, 0f, Mathf.Atan2(DeltaVector.y, DeltaVector.x) * Mathf.Rad2Deg - 90f));
 				DeltaVector = targetTransform.position - base.transform.position;
 				yield return null;
 			}
@@ -130,7 +129,7 @@ public class ChainAttack : MonoBehaviour
 		ParticleSystem hitParticles = hitObject.GetComponent<ParticleSystem>();
 		if (hitParticles != null)
 		{
-			hitParticles.startRotation = ChainAttack.DegreeToRad * -(base.transform.eulerAngles.z + 90f);
+			hitParticles.startRotation = Mathf.Deg2Rad * -(base.transform.eulerAngles.z + 90f);
 		}
 		// A zero alpha means no override.
 		if (this.HitColorOverride.a > 0f)
@@ -179,8 +178,6 @@ public class ChainAttack : MonoBehaviour
 		}
 		return true;
 	}
-
-	private const float DegreeToRad = 0.017453292f;
 
 	public int AttackTimes;
 

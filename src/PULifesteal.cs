@@ -56,12 +56,12 @@ public class PULifesteal : MonoBehaviour
             // The particle just added is the last element, so it is the one started moving here.
             StartCoroutine(ParticleMovement(Particles[Particles.Count - 1]));
             currentheal++;
-            ScreenFader.instance.ScreenFade(0.3f, 2, false, 0.1f, 0.9f, new Color32(20, 255, 50, 50));
+            ScreenFader.instance.ScreenFade(0.3f, ScreenFader.Direction.SingleFade, false, 0.1f, 0.9f, new Color32(20, 255, 50, 50));
         }
         else
         {
             ObjectManager.instance.RespawnObject(FinalHeal, transform.position, transform.rotation);
-            ScreenFader.instance.ScreenFade(1f, 2, false, 0.1f, 0.9f, new Color32(20, 255, 50, 100));
+            ScreenFader.instance.ScreenFade(1f, ScreenFader.Direction.SingleFade, false, 0.1f, 0.9f, new Color32(20, 255, 50, 100));
             KillObject();
         }
     }

@@ -1,4 +1,4 @@
-// Job tests for the enemies (job 4) and the power-ups (job 5) in the host's campaign levels, and rule tests for
+// Job tests for the enemies and the power-ups in the host's campaign levels, and rule tests for
 // what they rest on: splash fall-off, the chain attack, the restorations and the devastations.
 using System;
 using System.Collections.Generic;
@@ -61,7 +61,7 @@ public class EnemyJobTests : EngineTest
         Assert.True(done());
     }
 
-    // ---- Job 4: enemies ----
+    // ---- Job tests: enemies ----
 
     [Fact]
     public void EnemiesMoveShootRamTakeHitsExplodeAndScoreTheBossInPhasesTheWormAsOne()
@@ -170,7 +170,7 @@ public class EnemyJobTests : EngineTest
         Assert.False(laser.activeSelf);
     }
 
-    // ---- Job 5: power-ups ----
+    // ---- Job tests: power-ups ----
 
     [Fact]
     public void ACacheEveryFiveSecondsDropsAnUnlockedPowerUpThatTheShipPicksUp()

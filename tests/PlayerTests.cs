@@ -1,4 +1,4 @@
-// The player's side in a level (issue 4, jobs 2 and 3): the ship and its weapons through the host's level scene
+// The player's side in a level: the ship and its weapons through the host's level scene
 // and commands, plus rule tests of penetration, homing, self-destruct, energy and charge, and the joystick modes.
 using System;
 using System.Linq;
@@ -85,7 +85,7 @@ public class PlayerTests : EngineTest
         Assert.InRange(actual, expected - tolerance, expected + tolerance);
     }
 
-    // ---- Job 2: the ship ----
+    // ---- Job tests: the ship ----
 
     [Fact]
     public void ShipMovesByKeysTouchAndMouseIsShieldedAndGoesDown()
@@ -152,7 +152,7 @@ public class PlayerTests : EngineTest
         Assert.Contains("EndGameWindow", Host.Show());
     }
 
-    // ---- Job 3: weapons ----
+    // ---- Job tests: weapons ----
 
     [Fact]
     public void WeaponAutoAimsAimsByStickAndMouseAndIsReplacedByAPickup()

@@ -1,4 +1,4 @@
-// One test per first-commit script that no scene holds (Basics, Sequences, test, newew, Enemy_AIWinge): each is
+// One test per script that no scene holds (Basics, Sequences, test, newew, Enemy_AIWinge): each is
 // attached as a scene designer would, inspector fields set inside a scene build (so Awake/Start wait for them).
 using System;
 using System.Linq;
